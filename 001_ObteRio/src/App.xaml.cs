@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObteRio
+{
+	public partial class App : Application
+	{
+        
+    }
+}

@@ -1,0 +1,48 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Plugin.Media;
+
+
+using Rg.Plugins.Popup.Pages;
+
+
+
+
+using Plugin.Messaging;
+
+using Plugin.FilePicker;
+using Plugin.FilePicker.Abstractions;
+
+using Rg.Plugins.Popup.Contracts;
+
+using Plugin.Media.Abstractions;
+
+using Xamarin.Essentials;
+
+
+
+
+namespace ObteRio
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DeductibleView : RalsavoContentPage
+    {
+        ILanguageService LanguageService { get; set; }
+
+		public DeductibleView()
+		{
+			InitializeComponent();
+
+			LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+
+			// This title is shown on the back button of pages pushed on top of this one, not on
+			// this page.
+			NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button", false));
+
+			// Source for the XAML bindings Members, PolicyYear, their selections and
+			// SearchCommand.
+			this.BindingContext = new DeductibleViewModel(this);
+		}
+    }
+}

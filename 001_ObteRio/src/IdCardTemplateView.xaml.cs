@@ -1,0 +1,45 @@
+using System;
+using Xamarin.Forms;
+
+using ObteRio.Presenters;
+using ObteRio.Views;
+
+namespace ObteRio
+{
+    public partial class IdCardTemplateView : ContentView
+    {
+        /// <summary>
+        /// Card view: the Flip button swaps the card image and hides the text overlay on the back
+        /// side; Expand and Share run commands from the binding context.
+        /// </summary>
+        public IdCardTemplateView()
+        {
+            InitializeComponent();
+           
+            // Page is still null here, so the view model receives null.
+            FlipCard = new IdCardViewModel(Page);
+            txtidcard.IsVisible = true;
+        }
+
+        IdCardViewModel FlipCard;
+        IdCardView Page;
+        bool flipcard = true;
+
+        void Onclick(object sender, EventArgs e)
+        {
+            // flipcard is true while the front shows; the overlay is visible only on the front.
+            if (flipcard)
+            {
+                carta.Source = FlipCard.changeImageBack();
+                flipcard = false;
+                txtidcard.IsVisible = flipcard;
+            }
+            else
+            {
+                carta.Source = FlipCard.changeImageFront();
+                flipcard = true;
+                txtidcard.IsVisible = flipcard;
+            }
+        }
+    }
+}

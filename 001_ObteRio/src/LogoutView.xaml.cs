@@ -1,0 +1,17 @@
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static ObteRio.Converters.ProductItemConverter;
+
+namespace ObteRio
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LogoutView : ContentPage
+	{
+		public LogoutView()
+		{
+			// Builds the XAML-defined page; named elements stay null until this runs.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObteRio
+{
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class PolicyView : ContentPage
+	{
+	}
+}
