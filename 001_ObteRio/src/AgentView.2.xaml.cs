@@ -3,10 +3,7 @@ using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObteRio.Properties;
-using ObteRio.Components.Modals;
 using Xamarin.Essentials;
-using ObteRio.Modules.ViewInmueble.Gallery.RelatedVideosGallery;
-using ObteRio.Modules.ViewInmueble.Gallery.RelatedDocumentsGallery;
 
 namespace ObteRio
 {

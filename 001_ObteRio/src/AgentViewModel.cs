@@ -4,11 +4,8 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using ObteRio.Properties;
-using ObteRio.Components.Tools;
 using Newtonsoft.Json;
-using Plugin.Messaging;
 using Rg.Plugins.Popup.Extensions;
-using ObteRio.Components.Modals;
 using Xamarin.Essentials;
 using Newtonsoft.Json.Linq;
 

@@ -5,6 +5,11 @@ namespace ObteRio
 {
 	public partial class App : Application
 	{
-        
+        public App()
+        {
+            InitializeComponent();
+
+            MainPage = new SplashView();
+        }
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 
-using ObteRio.ViewModels;
-using ObteRio.Base;
 
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
@@ -19,14 +17,14 @@ namespace ObteRio
     {
         public ObservableCollection<string> Symptoms { get; set; } = new ObservableCollection<string>()
         {
-            TranslationExtension.Translate("pain"),
-            TranslationExtension.Translate("fever"),
-            TranslationExtension.Translate("fatigue"),
-            TranslationExtension.Translate("nausea"),
-            TranslationExtension.Translate("vomiting"),
-            TranslationExtension.Translate("cough"),
-            TranslationExtension.Translate("difficultyBreathing"),
-            TranslationExtension.Translate("headache")
+            LanguageService.Instance.Translate("pain"),
+            LanguageService.Instance.Translate("fever"),
+            LanguageService.Instance.Translate("fatigue"),
+            LanguageService.Instance.Translate("nausea"),
+            LanguageService.Instance.Translate("vomiting"),
+            LanguageService.Instance.Translate("cough"),
+            LanguageService.Instance.Translate("difficultyBreathing"),
+            LanguageService.Instance.Translate("headache")
         };
 
         /// <summary>

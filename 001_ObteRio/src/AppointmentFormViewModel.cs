@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ObteRio.Enums;
 using Xamarin.Forms;
 
 namespace ObteRio

@@ -1,8 +1,5 @@
 using System.Net.Http;
 using Newtonsoft.Json;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
-using RulerModalViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -67,7 +67,7 @@ namespace ObteRio
                 await WebService.SetBankInformation(Session.Content["jwt"] as string, parameters);
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_.L("success"), _.L("success_message"), _.L("accept"));
+                await PageService.DisplayAlert(_._("success"), _._("success_message"), _._("accept"));
                 // Pops the page only after the success alert is closed, so the user sees the
                 // confirmation first.
                 await PageService.PopAsync();
@@ -76,7 +76,7 @@ namespace ObteRio
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_.L("error_ocurred"), we.Message, _.L("accept"));
+                await PageService.DisplayAlert(_._("error_ocurred"), we.Message, _._("accept"));
 
             }
         }

@@ -3,10 +3,6 @@ using System.Windows.Input;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using ObteRio;
-using ObteRio.Views;
-using ObteRio.Services;
-using ObteRio.Models;
-using Plugin.Media.Abstractions;
 
 namespace ObteRio
 {
@@ -183,7 +179,7 @@ namespace ObteRio
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
                 // Display error message
-                await PageService.DisplayAlert(LocalizedText._("error_ocurred"), e.Message, LocalizedText._("accept"), null);
+                await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"), null);
             }
         }
 

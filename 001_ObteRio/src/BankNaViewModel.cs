@@ -60,7 +60,7 @@ namespace ObteRio
                 await WebService.SetBankInformation(Session.Content["jwt"] as string, parameters);
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_.L("success"), _.L("success_message"), _.L("accept"));
+                await PageService.DisplayAlert(_._("success"), _._("success_message"), _._("accept"));
                 // Returns to the previous screen only after the user dismisses the success alert.
                 await PageService.PopAsync();
             }
@@ -68,7 +68,7 @@ namespace ObteRio
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_.L("error_ocurred"), we.Message, _.L("accept"));
+                await PageService.DisplayAlert(_._("error_ocurred"), we.Message, _._("accept"));
 
             }
         }

@@ -42,8 +42,8 @@ namespace ObteRio
             AccountTypeItems = new List<string>();
             // The picker shows translated labels, and SaveBtn maps them back by comparing against
             // the same translations. Changing these keys here means changing them there as well.
-            AccountTypeItems.Add("check".T());
-            AccountTypeItems.Add("savings".T());
+            AccountTypeItems.Add(_._("check"));
+            AccountTypeItems.Add(_._("savings"));
         }
 
         /// <summary>
@@ -63,8 +63,8 @@ namespace ObteRio
             BankInformation = bankInformation;
             SelectedAccuntType = "";
             AccountTypeItems = new List<string>();
-            AccountTypeItems.Add("check".T());
-            AccountTypeItems.Add("savings".T());
+            AccountTypeItems.Add(_._("check"));
+            AccountTypeItems.Add(_._("savings"));
         }
 
         /// <summary>
@@ -90,11 +90,11 @@ namespace ObteRio
             // The translated label becomes the fixed value the service expects. With no selection,
             // which is the empty string set in the constructors, no "wt_tipo_cuenta" key is sent
             // at all.
-            if (SelectedAccuntType == "check".T())
+            if (SelectedAccuntType == _._("check"))
             {
                 keys.Add(new KeyValuePair<string, string>("wt_tipo_cuenta", "checking"));
             }
-            else if(SelectedAccuntType == "savings".T())
+            else if(SelectedAccuntType == _._("savings"))
             {
                 keys.Add(new KeyValuePair<string, string>("wt_tipo_cuenta", "savings"));
             }
@@ -107,14 +107,14 @@ namespace ObteRio
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
                 // The page is popped only after the alert has been dismissed.
-                await PageService.DisplayAlert("success".T(), "success_message".T(), "accept".T());
+                await PageService.DisplayAlert(_._("success"), _._("success_message"), _._("accept"));
                 await PageService.PopAsync();
             }
             catch (WebserviceException ex)
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert("warning".T(), ex.Message, "accept".T());
+                await PageService.DisplayAlert(_._("warning"), ex.Message, _._("accept"));
                 return;
             }
         }

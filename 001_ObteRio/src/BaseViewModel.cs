@@ -7,7 +7,6 @@ using System.Net.Http.Headers;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Xamarin.Forms;
-using Plugin.Messaging;
 
 
 namespace ObteRio
@@ -21,6 +20,8 @@ namespace ObteRio
 		protected IOptionsProperties Options { get; private set; }
 		protected IWebService WebService { get; private set; }
 		protected ISessionService Session { get; private set; }
+		// The short name the view models translate with: _._("key").
+		protected ILanguageService _ => LanguageService;
 
 
 		/// <summary>
@@ -62,7 +63,7 @@ namespace ObteRio
 		public object Resource(string resource)
 		{
 			// The lookup uses the page PageService reports as current.
-			Page actual = PageService.Current();
+			Application actual = PageService.Current();
 			return actual.Resources[resource];
 		}
 

@@ -37,7 +37,7 @@ namespace ObteRio
             {
                 Children =
                 {
-                    new Label { Text = Language.GetText("years"), HorizontalTextAlignment = TextAlignment.Center, Font = Font.SystemFontOfSize(12, FontAttributes.Bold) },
+                    new Label { Text = _._("years"), HorizontalTextAlignment = TextAlignment.Center, Font = Font.SystemFontOfSize(12, FontAttributes.Bold) },
                     accordion
                 }
             };
@@ -53,16 +53,16 @@ namespace ObteRio
 
         public void UpdateLanguage()
         {
-            this.NoData = Language.GetText("no_data");
+            this.NoData = _._("no_data");
         }
 
         public async Task ShowDocumentBilling(Billing billing)
         {
             bool ans = await this.PageService.DisplayAlert(
-                Language.GetText("slow_operation_title"),
-                Language.GetText("slow_operation_message"),
-                Language.GetText("accept"),
-                Language.GetText("cancel"));
+                _._("slow_operation_title"),
+                _._("slow_operation_message"),
+                _._("accept"),
+                _._("cancel"));
             // Nothing is downloaded when the user cancels the slow-operation prompt or the tapped
             // row has no invoice.
             if (ans && billing != null)
@@ -83,9 +83,9 @@ namespace ObteRio
                 catch (WebserviceException ex)
                 {
                     await this.PageService.DisplayAlert(
-                        Language.GetText("error_ocurred"),
-                        Language.GetText(ex.Message),
-                        Language.GetText("accept"),
+                        _._("error_ocurred"),
+                        _._(ex.Message),
+                        _._("accept"),
                         null);
                 }
                 this.Page.IsBusy = false;

@@ -6,16 +6,10 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 
-using CarouselView.FormsPlugin.Abstractions;
-using ObteRio.Helpers;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
-using Plugin.Messaging;
 using System.Timers;
 using Xamarin.Essentials;
-using Plugin.FilePicker.Abstractions;
 
 namespace ObteRio
 {

@@ -1,5 +1,4 @@
 using ObteRio.Components;
-using ObteRio.Helpers.XAML;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

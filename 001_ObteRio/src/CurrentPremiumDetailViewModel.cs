@@ -91,7 +91,7 @@ namespace ObteRio
                     BackgroundColor = Color.FromHex("#032550"),
                     Children = {
                         new Label {
-                            Text = lang._("component"),
+                            Text = _._("component"),
                             Style = (Style)Resource("DashboardTitleLabelStyle"),
                             HorizontalOptions = LayoutOptions.CenterAndExpand
                         }
@@ -105,7 +105,7 @@ namespace ObteRio
                     BackgroundColor = Color.FromHex("#032550"),
                     Children = {
                         new Label {
-                            Text = lang._("description"),
+                            Text = _._("description"),
                             Style = (Style)Resource("DashboardTitleLabelStyle"),
                             HorizontalOptions = LayoutOptions.CenterAndExpand
                         }
@@ -119,7 +119,7 @@ namespace ObteRio
                     BackgroundColor = Color.FromHex("#032550"),
                     Children = {
                         new Label {
-                            Text = lang._("dashboard_my_premium_title"),
+                            Text = _._("dashboard_my_premium_title"),
                             Style = (Style)Resource("DashboardTitleLabelStyle"),
                             HorizontalOptions = LayoutOptions.CenterAndExpand
                         }
@@ -237,7 +237,7 @@ namespace ObteRio
                         BackgroundColor = BgColor,
                         Children = {
                             new Label {
-                                Text = lang._("campesino_insurance_tax"),
+                                Text = _._("campesino_insurance_tax"),
                                 Style = (Style)Resource("PolicyViewTitle"),
                                 HorizontalOptions = LayoutOptions.CenterAndExpand
                             }
@@ -286,7 +286,7 @@ namespace ObteRio
                     Padding = new Thickness(4, 2, 4, 2),
                     Children = {
                         new Label {
-                            Text = lang._("Total"),
+                            Text = _._("Total"),
                             Style = (Style)Resource("PolicyViewTitle"),
                             HorizontalOptions = LayoutOptions.CenterAndExpand
                         }

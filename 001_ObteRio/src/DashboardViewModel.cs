@@ -102,7 +102,7 @@ namespace ObteRio
 
             // Returns true only when the user picks the confirm button; cancel leaves the session
             // untouched.
-            var aceptar = await PageService.DisplayAlert(_("shure_go_out"), _(""), _("shure_go_out_ok"), _("shure_go_out_cancel"));
+            var aceptar = await PageService.DisplayAlert(_._("shure_go_out"), _._(""), _._("shure_go_out_ok"), _._("shure_go_out_cancel"));
 
             if (aceptar)
             {
@@ -120,10 +120,10 @@ namespace ObteRio
 
             // The sheet lists three languages, but choices has four, so the French branch runs for
             // any unmatched non-cancel answer.
-            var source = await PageService.DisplayActionSheet(_("select_language"), _("cancel"), null, _("spanish"), _("english"), _("portuguese"));
+            var source = await PageService.DisplayActionSheet(_._("select_language"), _._("cancel"), null, _._("spanish"), _._("english"), _._("portuguese"));
 
-            string[] choices = new[] { _("spanish"), _("english"), _("portuguese"), _("french")};
-            string choiceCancel = _("cancel");
+            string[] choices = new[] { _._("spanish"), _._("english"), _._("portuguese"), _._("french")};
+            string choiceCancel = _._("cancel");
 
             // A null or empty result (sheet dismissed) and the cancel label both skip the change,
             // yet the dashboard is still rebuilt below.

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Plugin.Media;
 
 
 using Rg.Plugins.Popup.Pages;
@@ -9,14 +8,9 @@ using Rg.Plugins.Popup.Pages;
 
 
 
-using Plugin.Messaging;
 
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
 
-using Rg.Plugins.Popup.Contracts;
 
-using Plugin.Media.Abstractions;
 
 using Xamarin.Essentials;
 

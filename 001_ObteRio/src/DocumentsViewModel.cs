@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Windows.Input;
 using Rg.Plugins.Popup.Extensions;
-using static ObteRio._;
 
 namespace ObteRio
 {
@@ -93,7 +92,7 @@ namespace ObteRio
             IsVisibleReciboPagoVisible = documentValidation.UltimoReciboPago;
             IsVisibleIdCardApp = documentValidation.IdCardApp;
 
-            IdCardsVirtualText = _("id_card_virtual");
+            IdCardsVirtualText = _._("id_card_virtual");
 
             // Replace strips every period in the label, not just a trailing one. For example,
             // "Carta No. 1." becomes "Carta No 1".
@@ -110,11 +109,11 @@ namespace ObteRio
                 // BillStatus is 10 and the group type is "CG". Any other BillStatus or group type
                 // falls through to the checks below.
                 if (Policy.PaisPoliza == "THAILAND" && (Policy.BillStatus == 1 || (Policy.BillStatus == 10 && Policy.TipoGrupo == "CG")))
-                    MyDocuments = _("dashboard_my_documents_gl_covid");
+                    MyDocuments = _._("dashboard_my_documents_gl_covid");
                 else if (Policy.BillStatus == 1 && Policy.TipoGrupo != "CG")
-                    MyDocuments = _("dashboard_my_documents_ca_gl");
+                    MyDocuments = _._("dashboard_my_documents_ca_gl");
                 else
-                    MyDocuments = _("dashboard_my_documents_gl");
+                    MyDocuments = _._("dashboard_my_documents_gl");
 
                 // Text and command both come from CertificadoSeguro, so the label shown matches
                 // the file downloaded.
@@ -123,7 +122,7 @@ namespace ObteRio
             }
             else if ((Policy.Compania == "356" || Policy.Compania == "562") && Policy.TipoGrupo == "")
             {
-                MyDocuments = _("dashboard_my_documents_termlife");
+                MyDocuments = _._("dashboard_my_documents_termlife");
                 CertificadoCoberturaText = _documents.CertificadoCobertura.Label.Replace(".", "");
                 DownloadCertificadoCoberturaCommand = new Command(async () => await DownloadCertificadoCobertura());
             }
@@ -133,9 +132,9 @@ namespace ObteRio
                 // and a group type other than "CG". Failing any one of these gives the plain
                 // heading.
                 if (Policy.BillStatus == 1 && Policy.Compania != "715" && Policy.Compania != "780" && Policy.Compania != "356" && Policy.Compania != "562" && Policy.TipoGrupo != "CG")
-                    MyDocuments = _("dashboard_my_ca_documents");
+                    MyDocuments = _._("dashboard_my_ca_documents");
                 else
-                    MyDocuments = _("dashboard_my_documents");
+                    MyDocuments = _._("dashboard_my_documents");
 
                 CertificadoCoberturaText = _documents.CertificadoCobertura.Label.Replace(".", "");
                 DownloadCertificadoCoberturaCommand = new Command(async () => await DownloadCertificadoCobertura());
@@ -242,7 +241,7 @@ namespace ObteRio
         /// </summary>
         async Task DownloadFile(Document document)
         {
-            var result = await this.PageService.DisplayAlert(_("slow_operation_title"), _("slow_operation_message"), _("accept"), _("cancel"));
+            var result = await this.PageService.DisplayAlert(_._("slow_operation_title"), _._("slow_operation_message"), _._("accept"), _._("cancel"));
 
             if (result)
             {
@@ -265,7 +264,7 @@ namespace ObteRio
                 {
                     // The exception message is passed through the translation lookup as a key, so
                     // messages with a matching key show localized text.
-                    await this.PageService.DisplayAlert(_("error_ocurred"), _(ex.Message), _("accept"), null);
+                    await this.PageService.DisplayAlert(_._("error_ocurred"), _(ex.Message), _._("accept"), null);
                 }
 
                 Page.IsBusy = false;

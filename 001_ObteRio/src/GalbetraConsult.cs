@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Plugin.Messaging;
 using Xamarin.Essentials;
 
 namespace ObteRio

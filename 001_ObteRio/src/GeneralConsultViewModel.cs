@@ -68,19 +68,19 @@ namespace ObteRio
 			this.ImBeautiful = Session.ImBeautiful;
 			this.Page = Page;
 
-			this.LabelVirtualRoomLink = AppResources.Translate("room_link") + ":";
-			this.LabelVirtualRoomId = AppResources.Translate("room_id") + ":";
-			this.LabelVirtualRoomPassword = AppResources.Translate("room_password") + ":";
-			this.LabelAVPreferenceName = AppResources.Translate("audio_video_preference") + ":";
-			this.LabelProviderFirstName = AppResources.Translate("name") + ":";
-			this.LabelProviderLastName = AppResources.Translate("last_name") + ":";
-			this.LabelConsultReason = AppResources.Translate("consult_reason") + ":";
-			this.LabelSymptoms = AppResources.Translate("symptoms") + ":";
-			this.LabelKnownAllergies = AppResources.Translate("known_allergies") + ":";
-			this.LabelPriorMedicalConditions = AppResources.Translate("prior_medical_conditions") + ":";
-			this.LabelCurrentMedications = AppResources.Translate("current_medications") + ":";
-			this.LabelDiagnosticCode = AppResources.Translate("diagnostic_code") + ":";
-			this.LabelEncounterNote = AppResources.Translate("encounter_note") + ":";
+			this.LabelVirtualRoomLink = _._("room_link") + ":";
+			this.LabelVirtualRoomId = _._("room_id") + ":";
+			this.LabelVirtualRoomPassword = _._("room_password") + ":";
+			this.LabelAVPreferenceName = _._("audio_video_preference") + ":";
+			this.LabelProviderFirstName = _._("name") + ":";
+			this.LabelProviderLastName = _._("last_name") + ":";
+			this.LabelConsultReason = _._("consult_reason") + ":";
+			this.LabelSymptoms = _._("symptoms") + ":";
+			this.LabelKnownAllergies = _._("known_allergies") + ":";
+			this.LabelPriorMedicalConditions = _._("prior_medical_conditions") + ":";
+			this.LabelCurrentMedications = _._("current_medications") + ":";
+			this.LabelDiagnosticCode = _._("diagnostic_code") + ":";
+			this.LabelEncounterNote = _._("encounter_note") + ":";
 
 			this.VirtualRoomLink = galbetraConsultDetail.VwrLink;
 			// VwrId and VwrIdPassword are converted with ToString, so these two fields must not be
@@ -191,9 +191,9 @@ namespace ObteRio
 		public async Task ShowDocument()
 		{
 			if (await this.PageService.DisplayAlert(
-					AppResources.Translate("slow_operation_title"),
-					AppResources.Translate("slow_operation_message"),
-					AppResources.Translate("accept"), AppResources.Translate("cancel")))
+					_._("slow_operation_title"),
+					_._("slow_operation_message"),
+					_._("accept"), _._("cancel")))
 			{
 				// Busy state and the hidden back button keep the member on this page while the
 				// download runs.
@@ -207,7 +207,7 @@ namespace ObteRio
 				}
 				catch (WebserviceException e)
 				{
-					await this.PageService.DisplayAlert(AppResources.Translate("error_ocurred"), AppResources.Translate(e.Message), AppResources.Translate("accept"), null);
+					await this.PageService.DisplayAlert(_._("error_ocurred"), _._(e.Message), _._("accept"), null);
 				}
 				// Restored after both success and a handled error, so the page returns to normal
 				// either way.

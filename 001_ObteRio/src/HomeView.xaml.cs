@@ -1,12 +1,9 @@
-using Ralsavo.Forms.Models;
-using Ralsavo.Forms.Services;
-using Ralsavo.Forms.Services.Interfaces;
-using Ralsavo.Forms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ObteRio
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeView : RalsavoContentPage
     {
         TabbedPage _tabbedPage;

@@ -10,6 +10,7 @@ namespace ObteRio
         string EN { get; set; }
         string PT { get; set; }
         string Translate(string key, bool fallback = false);
+        string TranslateCurrent(string key);
         string Current { get; }
         string Icon { get; }
         string SystemLanguage { get; }

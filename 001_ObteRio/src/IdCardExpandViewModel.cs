@@ -137,7 +137,7 @@ namespace ObteRio
 
 		private async Task GoToShareIdCard(PolicyMember _member)
 		{
-			if (await PageService.DisplayAlert(Localization.Translate("slow_operation_title"), Localization.Translate("slow_operation_message"), Localization.Translate("accept"), Localization.Translate("cancel")))
+			if (await PageService.DisplayAlert(_._("slow_operation_title"), _._("slow_operation_message"), _._("accept"), _._("cancel")))
 			{
 				Page.IsBusy = true;
 				NavigationPage.SetHasBackButton(Page, false);
@@ -153,7 +153,7 @@ namespace ObteRio
 				}
 				catch (Exception ex)
 				{
-					await PageService.DisplayAlert(Localization.Translate("error_ocurred"), Localization.Translate(ex.Message), Localization.Translate("accept"), null);
+					await PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"), null);
 				}
 				// Runs after success or a handled failure, so the busy state and back button are
 				// restored either way.

@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
 
-using ObteRio.Presenters;
-using ObteRio.Views;
 
 namespace ObteRio
 {

@@ -1,4 +1,3 @@
-using ObteRio.Model;
 using System;
 using Xamarin.Forms;
 

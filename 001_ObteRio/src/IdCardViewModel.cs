@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
-using CarouselView.FormsPlugin.Abstractions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.IO;
@@ -131,7 +130,7 @@ namespace ObteRio
 					ClientName = member["client_name"] as string,
 					Name = member["nombres"] as string,
 					LastName = member["apellidos"] as string,
-					SegmentCode = Localization.Translate(member["segment_code"] as string),
+					SegmentCode = _._(member["segment_code"] as string),
 					Gender = member["gender"] as string,
 					BillStatus = member["bill_status"] as string,
 					BirthDate = member["birth_date"] as string,
@@ -206,7 +205,7 @@ namespace ObteRio
 		{
 			// Asks for confirmation first; cancelling skips the download entirely and leaves the
 			// page state unchanged.
-			if (await PageService.DisplayAlert(Localization.Translate("slow_operation_title"), Localization.Translate("slow_operation_message"), Localization.Translate("accept"), Localization.Translate("cancel")))
+			if (await PageService.DisplayAlert(_._("slow_operation_title"), _._("slow_operation_message"), _._("accept"), _._("cancel")))
 			{
 				Page.IsBusy = true;
 				NavigationPage.SetHasBackButton(Page, false);
@@ -223,7 +222,7 @@ namespace ObteRio
 				{
 					// The exception message is passed through Translate, so it shows as a
 					// translation key when one matches.
-					await PageService.DisplayAlert(Localization.Translate("error_ocurred"), Localization.Translate(ex.Message), Localization.Translate("accept"), null);
+					await PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"), null);
 				}
 				// Runs after success or a handled failure, so the busy state and back button are
 				// always restored once the user confirms.

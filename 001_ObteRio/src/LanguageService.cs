@@ -50,7 +50,8 @@ namespace ObteRio
                 Current = "en_US";
             }
 
-            Change(Current);
+            // the language the member chose last time wins over the system's
+            Change(Options.Language ?? Current);
 
         }
 
@@ -86,6 +87,13 @@ namespace ObteRio
         public string EnglishLocale { get { return "en_US"; } set { } }
         
         public string PortugueseLocale { get { return "pt_BR"; } set{ } }
+
+        // the locale names the interface asks for
+        public string ES { get { return SpanishLocale; } set { } }
+
+        public string EN { get { return EnglishLocale; } set { } }
+
+        public string PT { get { return PortugueseLocale; } set { } }
 
         // Translate a word 
         public string Translate(string key, bool fallback = false)
@@ -130,6 +138,12 @@ namespace ObteRio
 
         // alias of translate
         public string TranslateCurrent(string key)
+        {
+            return Translate(key);
+        }
+
+        // alias of translate
+        public string _(string key)
         {
             return Translate(key);
         }

@@ -1,8 +1,4 @@
-using Plugin.Media.Abstractions;
 using Xamarin.Essentials;
-using CarouselView.FormsPlugin.Abstractions;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
 using Xamarin.Forms;
 using System.Net.Http.Headers;
 

@@ -39,17 +39,17 @@ namespace ObteRio
 
 		async Task ForgotPassword() {
 			if (string.IsNullOrEmpty (Policy)) {
-				await PageService.DisplayAlert (AppTranslations.check_your_data, AppTranslations.no_policy_number, AppTranslations.accept);
+				await PageService.DisplayAlert (_._("check_your_data"), _._("no_policy_number"), _._("accept"));
 				return;
 			}
 			Application.Current.MainPage.IsBusy = true;
 			try {
 				await WebService.ResetPassword (Policy);
-				await PageService.DisplayAlert (AppTranslations.check_your_email, AppTranslations.password_reset_success, AppTranslations.accept);
+				await PageService.DisplayAlert (_._("check_your_email"), _._("password_reset_success"), _._("accept"));
 				Application.Current.MainPage.IsBusy = false;
 			}
 			catch (WebserviceException e) {
-				await PageService.DisplayAlert (AppTranslations.error_ocurred, e.Message, AppTranslations.accept);
+				await PageService.DisplayAlert (_._("error_ocurred"), e.Message, _._("accept"));
 				Application.Current.MainPage.IsBusy = false;
 			}
 		}
@@ -63,7 +63,7 @@ namespace ObteRio
 			} catch(WebserviceException e)
             {
 				Application.Current.MainPage.IsBusy = false;
-				await PageService.DisplayAlert(AppTranslations.error_ocurred, e.Message, AppTranslations.accept);
+				await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"));
 			}
 
 			// The response stays null when Auth threw; that case already showed its alert above
@@ -86,14 +86,14 @@ namespace ObteRio
 				}
 				catch(Exception e)
 				{
-					await PageService.DisplayAlert(AppTranslations.error_ocurred, e.Message, AppTranslations.accept);
+					await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"));
 				}
 				// Busy is cleared here whether LoadSession succeeded, returned false or threw.
 				Application.Current.MainPage.IsBusy = false;
 				if (loginSuccefull)
 				{
 					if ((bool)changedPassword == false) {
-						await PageService.DisplayAlert (AppTranslations.security_password_title, AppTranslations.security_password_message, AppTranslations.accept);
+						await PageService.DisplayAlert (_._("security_password_title"), _._("security_password_message"), _._("accept"));
 					}
 					PageService.SetPage(new NavigationPage(new TourView())
 					{
@@ -111,17 +111,17 @@ namespace ObteRio
 				if(Session.ImBeautiful) {
 					Options.Update ("imbeautiful", true);
 				}
-				await PageService.DisplayAlert(AppTranslations.incorrect_data, AppTranslations.incorrect_policy_or_password, AppTranslations.accept);
+				await PageService.DisplayAlert(_._("incorrect_data"), _._("incorrect_policy_or_password"), _._("accept"));
 				Application.Current.MainPage.IsBusy = false;
 			}
 		}
 
 		async void ChangeLanguage() {
-			string result = await PageService.DisplayActionSheet (AppTranslations.select_language, AppTranslations.cancel, null, AppTranslations.spanish, AppTranslations.english, AppTranslations.portuguese);
+			string result = await PageService.DisplayActionSheet (_._("select_language"), _._("cancel"), null, _._("spanish"), _._("english"), _._("portuguese"));
 			// The action sheet offers only three choices, so the final else (French) runs only for
 			// a result that matches none of them.
-			string[] languages = { AppTranslations.spanish, AppTranslations.english, AppTranslations.portuguese, AppTranslations.french };
-			string cancel = AppTranslations.cancel;
+			string[] languages = { _._("spanish"), _._("english"), _._("portuguese"), _._("french") };
+			string cancel = _._("cancel");
 			if(!string.IsNullOrEmpty(result) && result != cancel){
 				if (result.Equals (languages [1])) {
 					LanguageService.Change ("en_US");

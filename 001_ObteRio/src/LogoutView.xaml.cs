@@ -1,7 +1,6 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObteRio.Converters.ProductItemConverter;
 
 namespace ObteRio
 {

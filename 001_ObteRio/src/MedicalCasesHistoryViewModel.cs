@@ -86,7 +86,7 @@ namespace ObteRio
                     /*NAME*/
                     containerStack.Children.Add(
                    new Grid() { ColumnSpacing = 0, RowSpacing = 0, Padding = new Thickness(0, 0, 0, 0), ColumnDefinitions = { new ColumnDefinition() { Width = 120 } }, Children = {
-                       new Label { Text = _("pacient_name")+"" ?? "", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
+                       new Label { Text = _._("pacient_name")+"" ?? "", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
                    }
                });
                     containerStack.Children.Add(
@@ -98,7 +98,7 @@ namespace ObteRio
                     /*CASENUM*/
                     caseNumberDetail.Children.Add(
                    new Grid() { ColumnSpacing = 0, RowSpacing = 0, Padding = new Thickness(0, 0, 0, 0), ColumnDefinitions = { new ColumnDefinition() { Width = 120 } }, Children = {
-                       new Label { Text = _("case_number")+": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
+                       new Label { Text = _._("case_number")+": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
                    }
                });
                     caseNumberDetail.Children.Add(
@@ -112,7 +112,7 @@ namespace ObteRio
                         /*case status*/
                         caseStatusDetail.Children.Add(
                    new Grid() { ColumnSpacing = 0, RowSpacing = 0, Padding = new Thickness(0, 0, 0, 0), ColumnDefinitions = { new ColumnDefinition() { Width = 120 } }, Children = {
-                       new Label { Text = _("status_case")+": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
+                       new Label { Text = _._("status_case")+": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() },
                    }
                });
                     caseStatusDetail.Children.Add(
@@ -122,7 +122,7 @@ namespace ObteRio
                });
 
                     /* view detail button */
-                    sviewdetailcm.Children.Add(new Label { Text = _("medical_view_detail") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
+                    sviewdetailcm.Children.Add(new Label { Text = _._("medical_view_detail") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
                     sviewdetailcm.Children.Add(
                         new Button()
                         {
@@ -136,7 +136,7 @@ namespace ObteRio
                         });
 
                     /* download button */
-                    sViewDP.Children.Add(new Label { Text = _("medical_view_vob_gob") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
+                    sViewDP.Children.Add(new Label { Text = _._("medical_view_vob_gob") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
                     sViewDP.Children.Add(
                         new Button()
                         {
@@ -204,7 +204,7 @@ namespace ObteRio
                 if (MedicalCase.Length == 0)
                 {
 
-                    MensajeNoDatos = _("no_datos");
+                    MensajeNoDatos = _._("no_datos");
                 }
             }
         }
@@ -237,7 +237,7 @@ namespace ObteRio
             {
                 Page_.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page_, true);
-                await PageService.DisplayAlert(_("message_information"), ex.Message, _("accept"), null);
+                await PageService.DisplayAlert(_._("message_information"), ex.Message, _._("accept"), null);
             }
         }
 
@@ -247,7 +247,7 @@ namespace ObteRio
         /// </summary>
         public async Task DownloadFile(MedicalCase medicalCase)
         {
-            if (await PageService.DisplayAlert(_("slow_operation_title"), _("slow_operation_message"), _("accept"), _("cancel")))
+            if (await PageService.DisplayAlert(_._("slow_operation_title"), _._("slow_operation_message"), _._("accept"), _._("cancel")))
             {
                 Page_.IsBusy = true;
                 NavigationPage.SetHasBackButton(Page_, false);
@@ -262,7 +262,7 @@ namespace ObteRio
                 {
                     // The exception message is passed through the translation lookup, so messages
                     // that have a resource key show translated text.
-                    await PageService.DisplayAlert(_("error_ocurred"), _(e.Message), _("accept"), null);
+                    await PageService.DisplayAlert(_._("error_ocurred"), _(e.Message), _._("accept"), null);
                 }
                 Page_.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page_, true);

@@ -1,4 +1,3 @@
-using ObteRio.Model;
 using System;
 using System.Net.Http;
 using System.Windows.Input;

@@ -112,7 +112,7 @@ namespace ObteRio
 													new Label
 														{
 															HorizontalOptions = LayoutOptions.FillAndExpand,
-															Text = "general_consult".i8n(),
+															Text = _._("general_consult"),
 															TextColor = Color.FromHex("#032550"),
 															FontSize = 14,
 														},
@@ -145,7 +145,7 @@ namespace ObteRio
 							                new Button{
 												VerticalOptions = LayoutOptions.CenterAndExpand,
 							                    HorizontalOptions = LayoutOptions.CenterAndExpand,
-							                    Text = "view_details".i8n(),
+							                    Text = _._("view_details"),
 							                    Image = "next_detail.png",
 							                    FontSize = 12,
 							                    ContentLayout = new Button.ButtonContentLayout(Button.ButtonContentLayout.ImagePosition.Right, 2),
@@ -209,7 +209,7 @@ namespace ObteRio
 			{
 				// The exception message is passed through the translation lookup, so a message
 				// with no translation entry is shown as returned by that lookup.
-				await PageService.DisplayAlert("error_ocurred".i8n(), e.Message.i8n(), "accept".i8n(), null);
+				await PageService.DisplayAlert(_._("error_ocurred"), _._(e.Message), _._("accept"), null);
 			}
 
 			Page.IsBusy = false;

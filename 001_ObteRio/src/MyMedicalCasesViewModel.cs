@@ -62,7 +62,7 @@ namespace ObteRio
             var objectList_status = new List<StandarObjectList>();
             // The first entry has an empty id and means "all". It is selected by default, so an
             // unfiltered search sends an empty estado.
-            objectList_status.Add(new StandarObjectList { ObjectId = "", ObjectName = _("all") });
+            objectList_status.Add(new StandarObjectList { ObjectId = "", ObjectName = _._("all") });
             foreach (StatusMedicalCases status in Status_)
             {
                 objectList_status.Add(new StandarObjectList { ObjectId = status.Estado, ObjectName = status.NombreEstado });
@@ -73,7 +73,7 @@ namespace ObteRio
             var objectList_provider = new List<StandarObjectList>();
             // The provider list also starts with an empty-id "all" entry. It is sent as
             // nombre_proveedor, so the server receives a provider id under that name.
-            objectList_provider.Add(new StandarObjectList { ObjectId = "", ObjectName = _("all") });
+            objectList_provider.Add(new StandarObjectList { ObjectId = "", ObjectName = _._("all") });
             foreach (ProvidersMedicalCases provider in ProviderName_)
             {
                 objectList_provider.Add(new StandarObjectList { ObjectId = provider.IdProveedor, ObjectName = provider.NombreProveedor });
@@ -119,7 +119,7 @@ namespace ObteRio
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_("error_ocurred"), ex.Message, _("accept"), null);
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
             }
         }
 
@@ -151,7 +151,7 @@ namespace ObteRio
         public async Task DownloadExcel(String poliza, String estado, String fecha_desde, String nombre_proveedor, String p_numero_caso)
         {
             // Nothing happens unless the user accepts the slow-operation warning.
-            if (await PageService.DisplayAlert(_("slow_operation_title"), _("slow_operation_message"), _("accept"), _("cancel")))
+            if (await PageService.DisplayAlert(_._("slow_operation_title"), _._("slow_operation_message"), _._("accept"), _._("cancel")))
             {
 
                 Page.IsBusy = true;
@@ -170,7 +170,7 @@ namespace ObteRio
                 catch (Exception ex)
                 {
                     // The exception message is passed through the translation lookup as a key.
-                    await PageService.DisplayAlert(_("error_ocurred"), _(ex.Message), _("accept"), null);
+                    await PageService.DisplayAlert(_._("error_ocurred"), _(ex.Message), _._("accept"), null);
                 }
                 // This code runs after both success and a caught error, so the page is always
                 // unlocked once the user has confirmed.

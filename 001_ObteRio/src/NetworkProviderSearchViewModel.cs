@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
-using static ObteRio._;
 
 namespace ObteRio
 {
@@ -92,7 +91,7 @@ namespace ObteRio
             var paises = new List<StandarObjectList>() { };
             // The first country entry means "all" and is selected by default; its empty id is what
             // the search sends for no country filter.
-            paises.Add(new StandarObjectList() { ObjectId = "", ObjectName = _("all") });
+            paises.Add(new StandarObjectList() { ObjectId = "", ObjectName = _._("all") });
             foreach (var temp in Countries_)
             {
                 paises.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
@@ -112,7 +111,7 @@ namespace ObteRio
 
 
             //Cities
-            Cities.Add(new StandarObjectList() { ObjectId = "", ObjectName = _("all") });
+            Cities.Add(new StandarObjectList() { ObjectId = "", ObjectName = _._("all") });
             CitySelected = Cities[0];
 
             SearchCommand = new Command(async () =>
@@ -237,7 +236,7 @@ namespace ObteRio
                     // button.
                     Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
-                    await PageService.DisplayAlert(_("message_information"), ex.Message, _("accept"), null);
+                    await PageService.DisplayAlert(_._("message_information"), ex.Message, _._("accept"), null);
 
                 }
             }
@@ -245,7 +244,7 @@ namespace ObteRio
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_("message"), _("campo_ciudad"), _("accept"), null);
+                await PageService.DisplayAlert(_._("message"), _._("campo_ciudad"), _._("accept"), null);
             }
         }
 

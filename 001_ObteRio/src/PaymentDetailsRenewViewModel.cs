@@ -8,9 +8,6 @@ using System.Globalization;
 using System.Resources;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Plugin.Messaging;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 
 namespace ObteRio
@@ -78,7 +75,7 @@ public string PaymentMethod { get; set; }
             DueDate = Policy.PaidToDateFormated;
             CurrentPremium = prerenew.PrimaWithFee;
 
-            Payment = LocalizedText.Translate("payment_details");
+            Payment = _._("payment_details");
 
             IsRenovacion = "NO";
             IsDobleRenovacion = "NO";
@@ -95,19 +92,19 @@ public string PaymentMethod { get; set; }
             // Either one replaces the payment_details text set above.
             if (prerenew.IssuerCode == "263" || prerenew.IssuerCode == "741")
             {
-                Payment = LocalizedText.Translate("payment_vgii");
+                Payment = _._("payment_vgii");
             }
             else
             {
-                Payment = LocalizedText.Translate("payment_vg");
+                Payment = _._("payment_vg");
             }
             MethodPayment = new List<string>();
-            MethodPayment.Add(LocalizedText.Translate("pay_credit_card"));
+            MethodPayment.Add(_._("pay_credit_card"));
             // Company "124" is offered only the card option, so picker index 1 (electronic check)
             // exists only for other companies.
             if (Policy.Compania != "124")
             {
-                MethodPayment.Add(LocalizedText.Translate("pay_electronic_check"));
+                MethodPayment.Add(_._("pay_electronic_check"));
             }
 
             if (prerenew.PrimaWithFee == "0" || prerenew.PrimaWithFee == "")
@@ -117,10 +114,10 @@ public string PaymentMethod { get; set; }
 
             // Here BillMode counts months per payment: "12" annual, "6" semiannual, "3" quarterly,
             // "1" monthly. Any other value leaves str_bill_mode and PaymentFrequency null.
-            if (prerenew.BillMode == "12") { str_bill_mode = LocalizedText.Translate("annual"); }
-            if (prerenew.BillMode == "6") { str_bill_mode = LocalizedText.Translate("semiannual"); }
-            if (prerenew.BillMode == "3") { str_bill_mode = LocalizedText.Translate("quarterly"); }
-            if (prerenew.BillMode == "1") { str_bill_mode = LocalizedText.Translate("monthly"); }
+            if (prerenew.BillMode == "12") { str_bill_mode = _._("annual"); }
+            if (prerenew.BillMode == "6") { str_bill_mode = _._("semiannual"); }
+            if (prerenew.BillMode == "3") { str_bill_mode = _._("quarterly"); }
+            if (prerenew.BillMode == "1") { str_bill_mode = _._("monthly"); }
             PaymentFrequency = str_bill_mode;
             // Parsed as en-US, so "1234.5" reads the same on any device. Under en-US formatting,
             // N2 shows it as "1,234.50".

@@ -4,7 +4,6 @@ using System.Net.Http.Headers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
-using ObteRio.ViewModels;
 
 namespace ObteRio
 {

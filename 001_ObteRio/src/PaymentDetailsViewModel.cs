@@ -4,9 +4,6 @@ using System.Globalization;
 using System.Resources;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Plugin.Messaging;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using Newtonsoft.Json.Serialization;
 using System.Net.Http.Headers;
 using System.Net.Http;
@@ -108,13 +105,13 @@ namespace ObteRio
             get_amount_balance(datos);
            
             MethodPayment = new List<string>();
-            MethodPayment.Add(LocalizedText.Translate("pay_credit_card"));
+            MethodPayment.Add(_._("pay_credit_card"));
             if (Policy.Compania != "124")
             {
-                MethodPayment.Add(LocalizedText.Translate("pay_electronic_check"));
+                MethodPayment.Add(_._("pay_electronic_check"));
             }
 
-            SelectOption = LocalizedText.Translate("select_option");
+            SelectOption = _._("select_option");
             
             btnNewCardVisible = false;
             btnAchVisible = false;
@@ -128,7 +125,7 @@ namespace ObteRio
         switch (Policy.BillMode)
         {
             case 12:
-                PaymentFrequency = LocalizedText.Translate("annual");
+                PaymentFrequency = _._("annual");
                 // Only the exact string "0" means no discount. In that case the undiscounted
                 // premium for the same frequency is used. The same rule applies to every frequency
                 // below.
@@ -142,7 +139,7 @@ namespace ObteRio
                 }
                 break;
             case 6:
-                PaymentFrequency = LocalizedText.Translate("semiannual");
+                PaymentFrequency = _._("semiannual");
                 if (Policy.DiscountSemiAnnual != "0")
                 {
                     dato_payment = double.Parse(Policy.DiscountSemiAnnual, culture);
@@ -153,7 +150,7 @@ namespace ObteRio
                 }
                 break;
             case 3:
-                PaymentFrequency = LocalizedText.Translate("quarterly");
+                PaymentFrequency = _._("quarterly");
                 if (Policy.DiscountQuarterly != "0")
                 {
                     dato_payment = double.Parse(Policy.DiscountQuarterly, culture);
@@ -164,7 +161,7 @@ namespace ObteRio
                 }
                 break;
             case 1:
-                PaymentFrequency = LocalizedText.Translate("monthly");
+                PaymentFrequency = _._("monthly");
                 if (Policy.DiscountMonthly != "0")
                 {
                     dato_payment = double.Parse(Policy.DiscountMonthly, culture);
@@ -284,16 +281,16 @@ namespace ObteRio
                         switch (valAmountBalanceData[0].BillModeId)
                         {
                             case 1:
-                                str_bill_mode = LocalizedText.Translate("annual");
+                                str_bill_mode = _._("annual");
                                 break;
                             case 2:
-                                str_bill_mode = LocalizedText.Translate("semiannual");
+                                str_bill_mode = _._("semiannual");
                                 break;
                             case 3:
-                                str_bill_mode = LocalizedText.Translate("quarterly");
+                                str_bill_mode = _._("quarterly");
                                 break;
                             case 4:
-                                str_bill_mode = LocalizedText.Translate("monthly");
+                                str_bill_mode = _._("monthly");
                                 break;
                             default:
                                 break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using Plugin.Messaging;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
 using System.Net.NetworkInformation;
@@ -50,14 +49,14 @@ namespace ObteRio
             // standard one.
             if (this.Policy.Compania != "911")
             {
-                PaymentHistory = AppResources.dashboard_payment_history;
+                PaymentHistory = _._("dashboard_payment_history");
             }
             else
             {
-                PaymentHistory = AppResources.dashboard_payment_history_vl;
+                PaymentHistory = _._("dashboard_payment_history_vl");
             }            
             //Primer elemento como informativo
-            periods.Add(new StandarObjectList { ObjectId = "", ObjectName = AppResources.select_option});
+            periods.Add(new StandarObjectList { ObjectId = "", ObjectName = _._("select_option")});
 
             // A null policiyPeriods throws here. An empty array leaves only the placeholder, so
             // select_period can never fetch.
@@ -107,7 +106,7 @@ namespace ObteRio
                 {
                     (Page as ContentPage).IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
-                    await PageService.DisplayAlert(AppResources.error_ocurred, mexc.Message, AppResources.accept);
+                    await PageService.DisplayAlert(_._("error_ocurred"), mexc.Message, _._("accept"));
                 }
                 
             }
@@ -186,7 +185,7 @@ namespace ObteRio
                                     },
                                     BackgroundColor = Color.FromHex("#032550"),
                                     Children = {
-                                        new Label {Text = AppResources.payment_method, Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
+                                        new Label {Text = _._("payment_method"), Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
                                     }
                                 },
                                 new Grid
@@ -199,7 +198,7 @@ namespace ObteRio
                                     },
                                     BackgroundColor = Color.FromHex("#032550"),
                                     Children = {
-                                        new Label {Text = AppResources.amount, Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
+                                        new Label {Text = _._("amount"), Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
                                     }
                                 },
                                 new Grid
@@ -212,7 +211,7 @@ namespace ObteRio
                                     },
                                     BackgroundColor = Color.FromHex("#032550"),
                                     Children = {
-                                        new Label {Text = AppResources.transaction_id, Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
+                                        new Label {Text = _._("transaction_id"), Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
                                     }
                                 },                               
                                 new Grid
@@ -225,7 +224,7 @@ namespace ObteRio
                                     },
                                     BackgroundColor = Color.FromHex("#032550"),
                                     Children = {
-                                        new Label {Text = AppResources.date, Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
+                                        new Label {Text = _._("date"), Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
                                     }
                                 },
                                 new Grid
@@ -238,7 +237,7 @@ namespace ObteRio
                                     },
                                     BackgroundColor = Color.FromHex("#032550"),
                                     Children = {
-                                        new Label {Text = AppResources.status, Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
+                                        new Label {Text = _._("status"), Style = Resource("DashboardTitleLabelStyle") as Style, HorizontalOptions = LayoutOptions.Center}
                                     }
                                 }                               
                             }
@@ -508,7 +507,7 @@ namespace ObteRio
                 {
                     (Page as ContentPage).IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
-                    await PageService.DisplayAlert(AppResources.error_ocurred, mexc.Message, AppResources.accept);
+                    await PageService.DisplayAlert(_._("error_ocurred"), mexc.Message, _._("accept"));
                 }
             }
             else

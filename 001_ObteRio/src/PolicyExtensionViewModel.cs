@@ -29,6 +29,29 @@ namespace ObteRio
         private Style SeparatorStyle { get; set; }
         private Style TitleStyle { get; set; }
         private Style ContentStyle { get; set; }
+
+        public PolicyExtensionViewModel(PolicyExtension extension)
+        {
+            ImBeautiful = Session.ImBeautiful;
+            Extension = extension;
+            MembersLayout();
+
+            // One row per rider the extension holds (an empty value means absent), or "N/A".
+            var riders = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
+            if (!string.IsNullOrEmpty(extension.CancelacionDeViaje))
+            {
+                riders.Children.Add(new Label { Text = _._("policy_trip_cancellation"), Style = (Style)Resource("ViewText") });
+            }
+            if (!string.IsNullOrEmpty(extension.CoberturaNoMedica))
+            {
+                riders.Children.Add(new Label { Text = _._("policy_non_medical"), Style = (Style)Resource("ViewText") });
+            }
+            if (riders.Children.Count == 0)
+            {
+                riders.Children.Add(new Label { Text = "N/A", Style = (Style)Resource("ViewText") });
+            }
+            RidersStacks = new List<View> { riders };
+        }
         /// <summary>
         /// Does nothing when Extension is null, so MembersList and MembersStacks stay as they were.
         /// Otherwise both lists are replaced, not appended to, so calling it again rebuilds them
@@ -52,7 +75,7 @@ namespace ObteRio
                         PolicyNumber = integrante["policy_number"] as string,
                         ClientNumber = integrante["client_number"] as string,
                         ClientName = integrante["client_name"] as string,
-                        SegmentCode = (integrante["segment_code"] as string).i8n(),
+                        SegmentCode = _._(integrante["segment_code"] as string),
                         Gender = integrante["gender"] as string,
                         BillStatus = integrante["bill_status"] as string,
                         BirthDate = integrante["birth_date"] as string,
@@ -83,7 +106,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"name_of_the_member".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"name_of_the_member"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.ClientName, Style = (Style)Resource("ViewText")}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)
@@ -93,7 +116,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"policy_data_relation".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"policy_data_relation"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.SegmentCode, Style = ((Style)Resource("ViewText"))}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)
@@ -103,7 +126,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"policy_data_birthday".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"policy_data_birthday"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.BirthDateFormated, Style = (Style)Resource("ViewText")}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)
@@ -113,7 +136,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"policy_data_age".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"policy_data_age"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.Age, Style = (Style)Resource("ViewText")}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)
@@ -123,7 +146,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"policy_data_gender".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"policy_data_gender"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.Gender, Style = ((Style)Resource("ViewText"))}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)
@@ -133,7 +156,7 @@ namespace ObteRio
                                 Orientation = StackOrientation.Horizontal,
                                 Children =
                                 {
-                                    new Label(){Text = @"trip_end_date".i8n(), Style = (Style)Resource("PolicyViewTitle")},
+                                    new Label(){Text = _._(@"trip_end_date"), Style = (Style)Resource("PolicyViewTitle")},
                                     new Label(){Text = miembro.EndDateFormated != "00/00/0000" ? miembro.EndDateFormated : " - ", Style = (Style)Resource("ViewText")}
                                 },
                                 Padding = new Thickness(8, 2, 8, 2)

@@ -1,12 +1,10 @@
-using ObteRio.Models;
-using ObteRio.ViewModels;
-using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ObteRio
 {
+    [XamlCompilation(XamlCompilationOptions.Skip)]
     public partial class PolicyTravelView : ContentPage
     {
         TabbedPage _tabbedPage;
@@ -34,6 +32,10 @@ namespace ObteRio
 
         public PolicyTravelView()
         {
+        }
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
         }
     }
 }

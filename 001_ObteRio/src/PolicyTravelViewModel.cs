@@ -81,7 +81,7 @@ namespace ObteRio
                 PolicyNumber = Policy.PolicyNumber;
                 PolicyPlan = Policy.Plan;
                 PolicyEffectiveDate = Policy.EffectiveDateFormated;
-                PolicyStatus = Policy.isActive() ? Ralsavo.String("active") : Ralsavo.String("inactive");
+                PolicyStatus = Policy.isActive() ? _._("active") : _._("inactive");
                 PolicyMedicalOption = "100%";
                 PolicyEndCoverage = Policy.EndCoverageFormated;
                 PolicyCountryResidence = Policy.PaisPoliza;
@@ -137,14 +137,14 @@ namespace ObteRio
 
                     if (Policy.TripCancellation != "")
                     {
-                        subHorizontalStack1.Children.Add(new Label { Text = Ralsavo.String("policy_trip_cancellation"), Style = (Style)Resource("ViewText") });
+                        subHorizontalStack1.Children.Add(new Label { Text = _._("policy_trip_cancellation"), Style = (Style)Resource("ViewText") });
 
                         subOptionStack.Children.Add(subHorizontalStack1);
                     }
 
                     if (Policy.NonMedical != "")
                     {
-                        subHorizontalStack2.Children.Add(new Label { Text = Ralsavo.String("policy_non_medical"), Style = (Style)Resource("ViewText") });
+                        subHorizontalStack2.Children.Add(new Label { Text = _._("policy_non_medical"), Style = (Style)Resource("ViewText") });
 
                         subOptionStack.Children.Add(subHorizontalStack2);
                     }
@@ -157,19 +157,19 @@ namespace ObteRio
                 switch (Policy.Option)
                 {
                     case "1":
-                        PolicyOption = Ralsavo.String("policy_travel_option_1");
+                        PolicyOption = _._("policy_travel_option_1");
 
                         break;
                     case "2":
-                        PolicyOption = Ralsavo.String("policy_travel_option_2");
+                        PolicyOption = _._("policy_travel_option_2");
 
                         break;
                     case "3":
-                        PolicyOption = Ralsavo.String("policy_travel_option_3");
+                        PolicyOption = _._("policy_travel_option_3");
 
                         break;
                     case "4":
-                        PolicyOption = Ralsavo.String("policy_travel_option_4");
+                        PolicyOption = _._("policy_travel_option_4");
 
                         break;
                     default:
@@ -186,7 +186,7 @@ namespace ObteRio
                     {
                         // Country "840" takes its name from a localized string rather than from
                         // the country list.
-                        PolicyCountryDestination = Policy.PaisDestino == "840" ? Ralsavo.String("system_country_840") : country.Name;
+                        PolicyCountryDestination = Policy.PaisDestino == "840" ? _._("system_country_840") : country.Name;
 
                     } else if (Policy.Option != "1")
                     {
@@ -195,7 +195,7 @@ namespace ObteRio
                 }
 
                 // The language code is used directly as the key of a localized string.
-                PolicyLanguage = Ralsavo.String(Policy.Language);
+                PolicyLanguage = _._(Policy.Language);
 
                 // This holds an indented JSON dump of the whole policy.
                 DEV = JsonConvert.SerializeObject(Policy, Formatting.Indented);
@@ -286,27 +286,27 @@ namespace ObteRio
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                         };
 
-                        subHorizontalStack1.Children.Add(new Label { Text = Ralsavo.String("extension_number") + " # " + counter, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                        subHorizontalStack1.Children.Add(new Label { Text = _._("extension_number") + " # " + counter, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
 
-                        subHorizontalStack2.Children.Add(new Label { Text = Ralsavo.String("trip_start_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                        subHorizontalStack2.Children.Add(new Label { Text = _._("trip_start_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                         subHorizontalStack2.Children.Add(new Label { Text = extensions.FechaInicioViajeFormated, Style = (Style)Resource("ViewText") });
 
-                        subHorizontalStack6.Children.Add(new Label { Text = Ralsavo.String("trip_end_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                        subHorizontalStack6.Children.Add(new Label { Text = _._("trip_end_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                         subHorizontalStack6.Children.Add(new Label { Text = extensions.FechaFinViajeFormated, Style = (Style)Resource("ViewText") });
 
-                        subHorizontalStack3.Children.Add(new Label { Text = Ralsavo.String("additional_days"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                        subHorizontalStack3.Children.Add(new Label { Text = _._("additional_days"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                         subHorizontalStack3.Children.Add(new Label { Text = extensions.DiasExtension, Style = (Style)Resource("ViewText") });
 
                         // Only CORPORATE hides the extension premium here, while the constructor
                         // also hides the current premium for AFFINITY plans.
                         if (!Policy.Plan.Contains("CORPORATE"))
                         {
-                            subHorizontalStack4.Children.Add(new Label { Text = Ralsavo.String("policy_prima"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                            subHorizontalStack4.Children.Add(new Label { Text = _._("policy_prima"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                             subHorizontalStack4.Children.Add(new Label { Text = "US $ " + extensions.CantTotal, Style = (Style)Resource("ViewText") });
                         }
 
 
-                        subHorizontalStack5.Children.Add(new Label { Text = Ralsavo.String("extension_detail"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
+                        subHorizontalStack5.Children.Add(new Label { Text = _._("extension_detail"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
                         subHorizontalStack5.Children.Add(new Button
                         {
                             VerticalOptions = LayoutOptions.Center,
@@ -384,7 +384,7 @@ namespace ObteRio
                         PolicyNumber = integrante["policy_number"] as string,
                         ClientNumber = integrante["client_number"] as string,
                         ClientName = integrante["client_name"] as string,
-                        SegmentCode = Ralsavo.String(integrante["segment_code"] as string),
+                        SegmentCode = _._(integrante["segment_code"] as string),
                         Gender = integrante["gender"] as string,
                         BillStatus = integrante["bill_status"] as string,
                         BirthDate = integrante["birth_date"] as string,
@@ -413,7 +413,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack1.Children.Add(new Label { Text = Ralsavo.String("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack1.Children.Add(new Label { Text = _._("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack1.Children.Add(new Label { Text = member.ClientName, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack1);
@@ -424,7 +424,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack3.Children.Add(new Label { Text = Ralsavo.String("policy_data_relation"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack3.Children.Add(new Label { Text = _._("policy_data_relation"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack3.Children.Add(new Label { Text = member.SegmentCode, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack3);
@@ -435,7 +435,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack4.Children.Add(new Label { Text = Ralsavo.String("policy_data_birthday"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack4.Children.Add(new Label { Text = _._("policy_data_birthday"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack4.Children.Add(new Label { Text = member.BirthDateFormated, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack4);
@@ -446,7 +446,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack5.Children.Add(new Label { Text = Ralsavo.String("policy_data_age"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack5.Children.Add(new Label { Text = _._("policy_data_age"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack5.Children.Add(new Label { Text = member.Age, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack5);
@@ -458,7 +458,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack6.Children.Add(new Label { Text = Ralsavo.String("policy_data_gender"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack6.Children.Add(new Label { Text = _._("policy_data_gender"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack6.Children.Add(new Label { Text = member.Gender, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack6);
@@ -470,7 +470,7 @@ namespace ObteRio
                         Padding = new Thickness(8, 2, 8, 2),
                     };
 
-                    subHorizontalStack7.Children.Add(new Label { Text = Ralsavo.String("policy_data_passport"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack7.Children.Add(new Label { Text = _._("policy_data_passport"), Style = (Style)Resource("PolicyViewTitle") });
                     subHorizontalStack7.Children.Add(new Label { Text = member.Passport, Style = (Style)Resource("ViewText") });
 
                     optionStack.Children.Add(subHorizontalStack7);
@@ -480,7 +480,7 @@ namespace ObteRio
                         Orientation = StackOrientation.Horizontal,
                         Padding = new Thickness(8, 2, 8, 2),
                     };
-                    subHorizontalStack2.Children.Add(new Label { Text = Ralsavo.String("trip_end_date"), Style = (Style)Resource("PolicyViewTitle") });
+                    subHorizontalStack2.Children.Add(new Label { Text = _._("trip_end_date"), Style = (Style)Resource("PolicyViewTitle") });
                     // "00/00/0000" marks a member with no end date and is shown as " - ".
                     subHorizontalStack2.Children.Add(new Label { Text = member.EndDateFormated != "00/00/0000" ? member.EndDateFormated : " - ", Style = (Style)Resource("ViewText") });
 

@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ObteRio
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PolicyView : ContentPage
     {
         private TabbedPage _tabbedPage;
@@ -13,6 +14,15 @@ namespace ObteRio
             _tabbedPage = tabs;
             InitializeComponent();
             this.BindingContext = new PolicyViewModel();
+            view_policy.Source = ((PolicyViewModel)BindingContext).PolicySource;
+        }
+
+        /// <summary>
+        /// Closes whatever the member opened inside the web view and shows the policy again.
+        /// </summary>
+        void navBottomSheet(object sender, System.EventArgs e)
+        {
+            view_policy.Source = ((PolicyViewModel)BindingContext).PolicySource;
         }
 
         /// <summary>

@@ -130,7 +130,7 @@ namespace ObteRio
                 await WebService.PreexistingCondition(Session.Content["jwt"] as string, values);
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert("success".i8n(), "success_message".i8n(), "accept".i8n(), null);
+                await PageService.DisplayAlert(_._("success"), _._("success_message"), _._("accept"), null);
                 // The page closes only after the user dismisses the success alert.
                 await PageService.PopAsync();
             }
@@ -138,7 +138,7 @@ namespace ObteRio
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert("error_ocurred".i8n(), e.Message, "accept".i8n(), null);
+                await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"), null);
             }
 
         }

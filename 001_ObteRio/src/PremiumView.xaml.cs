@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObteRio.Components;
-using ObteRio.ViewModels;
 
 namespace ObteRio
 {

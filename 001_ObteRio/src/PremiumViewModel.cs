@@ -91,11 +91,11 @@ namespace ObteRio
 
             if (Policy.Compania != "911")
             {
-                Premium = _.E("dashboard_my_premium");
+                Premium = _._("dashboard_my_premium");
             }
             else
             {
-                Premium = _.E("dashboard_my_premium_vl");
+                Premium = _._("dashboard_my_premium_vl");
             }
 
 
@@ -174,15 +174,15 @@ namespace ObteRio
                 // Any other Coverage value leaves dato_coverage null, and the field shows blank.
                 if (policyinformation.Coverage == "FAMILIAR")
                 {
-                    dato_coverage = _.E("family");
+                    dato_coverage = _._("family");
                 }
                 else if (policyinformation.Coverage == "INDIVIDUAL")
                 {
-                    dato_coverage = _.E("member");
+                    dato_coverage = _._("member");
                 }
                 else if (policyinformation.Coverage == "DOS MIEMBROS")
                 {
-                    dato_coverage = _.E("member_two");
+                    dato_coverage = _._("member_two");
                 }
 
                 // Convert.ToDateTime parses with the current thread culture. A date string in
@@ -316,7 +316,7 @@ namespace ObteRio
                 {
                     //payment frequency is annual
 
-                    dato_payment_frequency = _.E("annual");
+                    dato_payment_frequency = _._("annual");
 
                     // Any positive DiscountPercent switches to the discounted installment, even
                     // when that installment is 0. For example, DiscountPercent "0.10" with
@@ -350,7 +350,7 @@ namespace ObteRio
                 if (policyinformation.BillMode == 6)
                 {
                     //payment frequency is semiannual
-                    dato_payment_frequency = _.E("semiannual");
+                    dato_payment_frequency = _._("semiannual");
 
                     if ((Double.Parse(policyinformation.DiscountPercent, us) > 0) ||
                          (Double.Parse(policyinformation.DiscountSemiAnnual, us) > 0))
@@ -378,7 +378,7 @@ namespace ObteRio
                 if (policyinformation.BillMode == 3)
                 {
                     //payment frequency is quarterly
-                    dato_payment_frequency = _.E("quarterly");
+                    dato_payment_frequency = _._("quarterly");
 
                     if ((Double.Parse(policyinformation.DiscountPercent, us) > 0) ||
                          (Double.Parse(policyinformation.DiscountQuarterly, us) > 0))
@@ -405,7 +405,7 @@ namespace ObteRio
                 if (policyinformation.BillMode == 1)
                 {
                     //payment frequency is monthly
-                    dato_payment_frequency = _.E("monthly");
+                    dato_payment_frequency = _._("monthly");
 
                     if ((Double.Parse(policyinformation.DiscountPercent, us) > 0) ||
                          (Double.Parse(policyinformation.DiscountMonthly, us) > 0))
@@ -450,26 +450,26 @@ namespace ObteRio
                 switch (policyinformation.BillStatus)
                 {
                     case 1:
-                        dato_status = _.E("active");
+                        dato_status = _._("active");
                         break;
                     case 2:
-                        dato_status = _.E("approved");
+                        dato_status = _._("approved");
                         break;
 
                     case 3:
-                        dato_status = _.E("renewal");
+                        dato_status = _._("renewal");
                         break;
 
                     case 7:
-                        dato_status = _.E("active");
+                        dato_status = _._("active");
                         break;
 
                     case 10:
-                        dato_status = _.E("active");
+                        dato_status = _._("active");
                         break;
 
                     case 11:
-                        dato_status = _.E("active");
+                        dato_status = _._("active");
                         break;
 
                     default:
@@ -506,7 +506,7 @@ namespace ObteRio
 
                 // The exception message is passed through the translation lookup as if it were a
                 // resource key.
-                await PageService.DisplayAlert(_.E("error_ocurred"), _.E(ex.Message), _.E("accept"));
+                await PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"));
             }
         }
 
@@ -538,7 +538,7 @@ namespace ObteRio
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
 
-                await PageService.DisplayAlert(_.E("error_ocurred"), ex.Message, _.E("accept"));
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"));
             }
         }
 
@@ -561,7 +561,7 @@ namespace ObteRio
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
 
-                await PageService.DisplayAlert(_.E("error_ocurred"), _.E(ex.Message), _.E("accept"));
+                await PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"));
             }
         }
     }

@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ObteRio;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 
 namespace ObteRio
 {

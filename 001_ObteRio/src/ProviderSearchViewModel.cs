@@ -81,7 +81,7 @@ namespace ObteRio
             List<StandarObjectList> tmpSpecialities = new List<StandarObjectList>();
             // Index 0 is always the "all" entry with id "0", so a list is never empty even when
             // the service returns nothing.
-            tmpSpecialities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _.AppResources.all });
+            tmpSpecialities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             foreach (var item in Specialites_)
             {
                 tmpSpecialities.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
@@ -89,7 +89,7 @@ namespace ObteRio
             Specialites = tmpSpecialities;
 
             var countries = new List<StandarObjectList>();
-            countries.Add(new StandarObjectList { ObjectId = "0", ObjectName = _.AppResources.all });
+            countries.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             foreach (var item in Countries_)
             {
                 countries.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
@@ -101,7 +101,7 @@ namespace ObteRio
 
 
             var tmpAgreements = new List<StandarObjectList>();
-            tmpAgreements.Add(new StandarObjectList { ObjectId = "0", ObjectName = _.AppResources.all });
+            tmpAgreements.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             foreach (var item in Agreements_)
             {
                 // Every agreement entry gets id "1"; agreements are told apart by their Accord
@@ -112,7 +112,7 @@ namespace ObteRio
 
 
             var tmpProviders = new List<StandarObjectList>();
-            tmpProviders.Add(new StandarObjectList { ObjectId = "0", ObjectName = _.AppResources.all });
+            tmpProviders.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             foreach (var item in Providertypes_)
             {
                 tmpProviders.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
@@ -122,7 +122,7 @@ namespace ObteRio
 
             // Cities holds only the "all" entry here and nothing else in this class adds to it, so
             // "ville" is sent as "0" unless CitySelected is changed from outside.
-            Cities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _.AppResources.all });
+            Cities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             CitySelected = Cities[0];
 
 
@@ -218,7 +218,7 @@ namespace ObteRio
                 // Agreements are not sent to the service; they are passed on to the results page.
                 // An empty selection, or one that includes the "all" entry, leaves agreementSelect
                 // empty.
-                if (ListIdAgreements.Count() != 0 && !ListIdAgreements.Contains(_.AppResources.all))
+                if (ListIdAgreements.Count() != 0 && !ListIdAgreements.Contains(_._("all")))
                 {
                     // This shares the same list instance, not a copy, so later pop-up selections
                     // that clear and refill ListIdAgreements also change what the results page
@@ -241,14 +241,14 @@ namespace ObteRio
                 {
                     Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
-                    await PageService.DisplayAlert(_.AppResources.message_information, ex.Message, _.AppResources.accept, null);
+                    await PageService.DisplayAlert(_._("message_information"), ex.Message, _._("accept"), null);
                 }
             }
             else
             {
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
-                await PageService.DisplayAlert(_.AppResources.error_ocurred, _.AppResources.campos_llenos, _.AppResources.accept, null);
+                await PageService.DisplayAlert(_._("error_ocurred"), _._("campos_llenos"), _._("accept"), null);
             }
         }
 

@@ -1,4 +1,3 @@
-using ObteRio.Localization;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObteRio.ViewModels;
 
 namespace ObteRio
 {

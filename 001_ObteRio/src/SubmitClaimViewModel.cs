@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Xml.Serialization;
-using Plugin.FilePicker.Abstractions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Linq;
@@ -188,7 +187,7 @@ namespace ObteRio
                             // size error is shown.
                             Page.IsBusy = false;
                             NavigationPage.SetHasBackButton(Page, true);
-                            await this.PageService.DisplayAlert(__("error_ocurred"), __("error_size_file"), __("accept"));
+                            await this.PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
 
                         }
 
@@ -216,7 +215,7 @@ namespace ObteRio
                         {
                             Page.IsBusy = false;
                             NavigationPage.SetHasBackButton(Page, true);
-                            await this.PageService.DisplayAlert(__("error_ocurred"), __("error_size_file"), __("accept"));
+                            await this.PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
 
                         }
 
@@ -246,7 +245,7 @@ namespace ObteRio
                         {
                             Page.IsBusy = false;
                             NavigationPage.SetHasBackButton(Page, true);
-                            await this.PageService.DisplayAlert(__("error_ocurred"), __("error_size_file"), __("accept"));
+                            await this.PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
 
                         }
 
@@ -275,7 +274,7 @@ namespace ObteRio
                         {
                             Page.IsBusy = false;
                             NavigationPage.SetHasBackButton(Page, true);
-                            await this.PageService.DisplayAlert(__("error_ocurred"), __("error_size_file"), __("accept"));
+                            await this.PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
 
                         }
 
@@ -304,7 +303,7 @@ namespace ObteRio
                         {
                             Page.IsBusy = false;
                             NavigationPage.SetHasBackButton(Page, true);
-                            await this.PageService.DisplayAlert(__("error_ocurred"), __("error_size_file"), __("accept"));
+                            await this.PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
 
                         }
 
@@ -351,7 +350,7 @@ namespace ObteRio
             }
             else
             {
-                await this.PageService.DisplayAlert(__("error"), __("file_claim"), __("accept"));
+                await this.PageService.DisplayAlert(_._("error"), _._("file_claim"), _._("accept"));
                 Validate = true;
             }
             if (Validate == false)
@@ -433,7 +432,7 @@ namespace ObteRio
 
                     Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
-                    await this.PageService.DisplayAlert(__("success"), __("success_message"), __("accept"));
+                    await this.PageService.DisplayAlert(_._("success"), _._("success_message"), _._("accept"));
                     // On success the page closes only after the user dismisses the alert. On a
                     // service error the page stays open with every field and file kept, so the
                     // claim can be sent again.
@@ -445,7 +444,7 @@ namespace ObteRio
                     Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
                     // The service's own error message is shown unchanged.
-                    await this.PageService.DisplayAlert(__("error_ocurred"), ex.Message, __("accept"));
+                    await this.PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"));
                 }
                 #endregion
             }

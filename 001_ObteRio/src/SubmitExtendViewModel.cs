@@ -2,11 +2,6 @@ using System.Net.Http;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using Plugin.Messaging;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
 
@@ -75,11 +70,11 @@ namespace ObteRio
                     StackLayout row2 = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
                     StackLayout row3 = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
 
-                    row.Children.Add(new Label { Text = AppResources.name_of_the_member, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row.Children.Add(new Label { Text = _._("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row.Children.Add(new Label { Text = enmienda.PolicyNumber, Style = ContentStyle });
-                    row2.Children.Add(new Label { Text = AppResources.effective_date, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row2.Children.Add(new Label { Text = _._("effective_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row2.Children.Add(new Label { Text = enmienda.FechaFormated, Style = ContentStyle });
-                    row3.Children.Add(new Label { Text = AppResources.description, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row3.Children.Add(new Label { Text = _._("description"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row3.Children.Add(new Label { Text = enmienda.Unido, Style = ContentStyle });
 
                     enmendaStack.Children.Add(row);
@@ -124,11 +119,11 @@ namespace ObteRio
                         }
                     }
 
-                    row.Children.Add(new Label { Text = AppResources.name_of_the_member, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row.Children.Add(new Label { Text = _._("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row.Children.Add(new Label { Text = name, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
-                    row2.Children.Add(new Label { Text = AppResources.effective_date, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row2.Children.Add(new Label { Text = _._("effective_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row2.Children.Add(new Label { Text = exclusiones.FechaFormated, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
-                    row3.Children.Add(new Label { Text = AppResources.description, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row3.Children.Add(new Label { Text = _._("description"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row3.Children.Add(new Label { Text = exclusiones.Description, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
 
                     exclusionesStack.Children.Add(row);
@@ -167,7 +162,7 @@ namespace ObteRio
                         PolicyNumber = item["policy_number"] as string,
                         ClientNumber = item["client_number"] as string,
                         ClientName = item["client_name"] as string,
-                        SegmentCode = AppResources.ResourceManager.GetString(item["segment_code"] as string),
+                        SegmentCode = _._(item["segment_code"] as string),
                         Gender = item["gender"] as string,
                         BillStatus = item["bill_status"] as string,
                         BirthDate = item["birth_date"] as string,
@@ -184,13 +179,13 @@ namespace ObteRio
                     // The name overrides the title style colour with black so it reads as the
                     // block heading, unlike the gray section titles below it.
                     stack.Children.Add(new Label { Text = member.ClientName, Style = (Style)Resource("PolicyViewTitle"), TextColor = Color.FromHex("#000000") });
-                    stack.Children.Add(new Label { Text = AppResources.policy_data_relation, Style = (Style)Resource("PolicyViewTitle") });
+                    stack.Children.Add(new Label { Text = _._("policy_data_relation"), Style = (Style)Resource("PolicyViewTitle") });
                     stack.Children.Add(new Label { Text = member.SegmentCode, TextColor = (Color)Resource("PrimaryColor"), FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), FontFamily = Resource("FontRegular").ToString() });
-                    stack.Children.Add(new Label { Text = AppResources.policy_data_birthday, Style = (Style)Resource("PolicyViewTitle") });
+                    stack.Children.Add(new Label { Text = _._("policy_data_birthday"), Style = (Style)Resource("PolicyViewTitle") });
                     stack.Children.Add(new Label { Text = member.BirthDateFormated, TextColor = (Color)Resource("PrimaryColor"), FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), FontFamily = Resource("FontRegular").ToString() });
-                    stack.Children.Add(new Label { Text = AppResources.policy_data_gender, Style = (Style)Resource("PolicyViewTitle") });
+                    stack.Children.Add(new Label { Text = _._("policy_data_gender"), Style = (Style)Resource("PolicyViewTitle") });
                     stack.Children.Add(new Label { Text = member.Gender, TextColor = (Color)Resource("PrimaryColor"), FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), FontFamily = Resource("FontRegular").ToString() });
-                    stack.Children.Add(new Label { Text = AppResources.policy_data_end_coverage, Style = (Style)Resource("PolicyViewTitle") });
+                    stack.Children.Add(new Label { Text = _._("policy_data_end_coverage"), Style = (Style)Resource("PolicyViewTitle") });
                     // "00/00/0000" marks a member with no coverage end date, and " - " is shown in
                     // its place. A null value is not equal to it, so null shows as empty.
                     stack.Children.Add(new Label { Text = member.EndDateFormated != "00/00/0000" ? member.EndDateFormated : " - ", TextColor = (Color)Resource("PrimaryColor"), FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), FontFamily = Resource("FontRegular").ToString() });

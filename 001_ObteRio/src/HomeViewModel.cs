@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace ObteRio
+{
+    /// <summary>
+    /// The home tab: one card per area of the app, each with its title and description, that
+    /// opens the area's page when tapped.
+    /// </summary>
+    public class HomeViewModel : BaseViewModel
+    {
+        private TabbedPage _tabbedPage;
+        private HomeView _homeView;
+
+        public bool ImBeautiful { get; set; }
+        public Policy Policy { get; private set; }
+        public List<View> MenuItems { get; private set; }
+
+        public HomeViewModel(TabbedPage tabs, HomeView homeView)
+        {
+            _tabbedPage = tabs;
+            _homeView = homeView;
+            ImBeautiful = Session.ImBeautiful;
+            Policy = (Policy)Session.Content["policy"];
+            MenuItems = Menu();
+        }
+
+        /// <summary>
+        /// Lets the tab finish appearing, then lays the menu out again for the current session.
+        /// </summary>
+        public async Task esperaAsync()
+        {
+            await Task.Delay(100);
+            MenuItems = Menu();
+            OnPropertyChanged(nameof(MenuItems));
+        }
+
+        private List<View> Menu()
+        {
+            var menu = new List<View>();
+            if (Policy == null)
+            {
+                return menu;
+            }
+            menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
+            menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
+            menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            return menu;
+        }
+
+        /// <summary>
+        /// The policy has its own tab, the third.
+        /// </summary>
+        private Task ShowPolicyTab()
+        {
+            _tabbedPage.CurrentPage = _tabbedPage.Children[2];
+            return Task.CompletedTask;
+        }
+
+        private View Entry(string titleKey, string descriptionKey, string icon, Func<Task> open)
+        {
+            var entry = new Frame
+            {
+                Style = (Style)Resource("DashboardFrameStyle"),
+                Margin = new Thickness(0, 0, 0, 15),
+                Content = new StackLayout
+                {
+                    Children =
+                    {
+                        new Image { Source = icon, HeightRequest = 50, Aspect = Aspect.AspectFit },
+                        new Label { Text = _._(titleKey), Style = (Style)Resource("DashboardTitleLabelStyle"), HorizontalOptions = LayoutOptions.Center },
+                        new Label { Text = _._(descriptionKey), Style = (Style)Resource("DashboardDescriptionLabelStyle"), HorizontalOptions = LayoutOptions.Center }
+                    }
+                }
+            };
+            entry.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(async () => await open()) });
+            return entry;
+        }
+    }
+}

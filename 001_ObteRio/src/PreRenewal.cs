@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace ObteRio
+{
+    public class PreRenewal
+    {
+    }
+}
