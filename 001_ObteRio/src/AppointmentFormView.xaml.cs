@@ -310,16 +310,16 @@ namespace ObteRio
 
         /// <summary>
         /// SelectedIndex is -1 when the picker has no selection, for example while its items source
-        /// is being replaced, so the guard avoids an out-of-range index.
+        /// is being replaced; a chosen country loads its states.
         /// </summary>
-        void Country_Changed(object sender, EventArgs e)
+        async void Country_Changed(object sender, EventArgs e)
         {
             var picker = (Picker)sender;
             int selectedIndex = picker.SelectedIndex;
 
             if (selectedIndex != -1)
             {
-                (BindingContext as AppointmentFormViewModel).StateSelected = (BindingContext as AppointmentFormViewModel).States[selectedIndex];
+                await (BindingContext as AppointmentFormViewModel).SearchStates(picker.SelectedItem as StandarObjectList);
             }
         }
      

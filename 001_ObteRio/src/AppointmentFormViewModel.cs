@@ -224,6 +224,37 @@ namespace ObteRio
             CreateConsultCommand = new Command(async () => await CreateConsult());
         }
 
+        /// <summary>
+        /// Loads the states of the chosen country of residence: with states the picker shows,
+        /// without them the free-text State entry does.
+        /// </summary>
+        public async Task SearchStates(StandarObjectList country)
+        {
+            var parameters = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ctry", country.ObjectId) };
+            try
+            {
+                StatesSearch = await WebService.GetStatesGalbetra(Session.Content["jwt"] as string, parameters);
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"));
+                return;
+            }
+            var states = new List<StandarObjectList> { new StandarObjectList { ObjectId = "", ObjectName = _._("select_option") } };
+            foreach (GalbetraStates element in StatesSearch)
+            {
+                states.Add(new StandarObjectList { ObjectId = element.IdString, ObjectName = element.Name });
+            }
+            States = states;
+            StateSelected = states[0];
+            PickerStatus = states.Count > 1;
+            EntryStatus = !PickerStatus;
+            OnPropertyChanged(nameof(States));
+            OnPropertyChanged(nameof(StateSelected));
+            OnPropertyChanged(nameof(PickerStatus));
+            OnPropertyChanged(nameof(EntryStatus));
+        }
+
         private async Task CreateConsult()
         {
             // Busy state and a hidden back button stop the user leaving mid-request; every path

@@ -47,6 +47,8 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
             menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_my_medical_cases_title", "dashboard_my_medical_cases", "heading__medical_cases.png", OpenMedicalCases));
+            menu.Add(Entry("telemedicine", "view_consults", "heading__telemedicine.png", OpenAppointments));
             return menu;
         }
 
@@ -57,6 +59,40 @@ namespace ObteRio
         {
             _tabbedPage.CurrentPage = _tabbedPage.Children[2];
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The medical cases page needs the statuses and providers of the policy's cases.
+        /// </summary>
+        private async Task OpenMedicalCases()
+        {
+            try
+            {
+                MedicalCases medicalCases = await WebService.GetMedicalCases(Session.Content["jwt"] as string);
+                await PageService.PushAsync(new MyMedicalCasesView(medicalCases));
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
+        }
+
+        /// <summary>
+        /// The telemedicine consults of the member the service knows the policy by.
+        /// </summary>
+        private async Task OpenAppointments()
+        {
+            try
+            {
+                string memberId = await WebService.GetMemberReferenceGalbetra(Session.Content["jwt"] as string);
+                var vars = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("member_id", memberId) };
+                GalbetraMember[] consults = await WebService.GetConsultMemberGalbetra(Session.Content["jwt"] as string, vars);
+                await PageService.PushAsync(new MyAppointmentView(consults, memberId));
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
         }
 
         private View Entry(string titleKey, string descriptionKey, string icon, Func<Task> open)

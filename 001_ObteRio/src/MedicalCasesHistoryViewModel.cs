@@ -117,7 +117,7 @@ namespace ObteRio
                });
                     caseStatusDetail.Children.Add(
                    new Grid() { ColumnSpacing = 0, RowSpacing = 0, Padding = new Thickness(0, 0, 0, 0), ColumnDefinitions = { new ColumnDefinition() { Width = 210 } }, Children = {
-                       new Label { Text = _(medicalcasedata.NombreEstado), Style = (Style)Resource("ViewText")}
+                       new Label { Text = _._(medicalcasedata.NombreEstado), Style = (Style)Resource("ViewText")}
                    }
                });
 
@@ -262,7 +262,7 @@ namespace ObteRio
                 {
                     // The exception message is passed through the translation lookup, so messages
                     // that have a resource key show translated text.
-                    await PageService.DisplayAlert(_._("error_ocurred"), _(e.Message), _._("accept"), null);
+                    await PageService.DisplayAlert(_._("error_ocurred"), _._(e.Message), _._("accept"), null);
                 }
                 Page_.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page_, true);

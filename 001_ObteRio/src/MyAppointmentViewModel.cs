@@ -25,6 +25,7 @@ namespace ObteRio
 		public List<View> MembersStacks { get; private set; }
 		public Xamarin.Forms.Color color { get; private set; }
 		public string MemberID { get; set; }
+		public System.Windows.Input.ICommand RequestConsultCommand { get; private set; }
 
 		/// <summary>
 		/// galbetraMembers must not be null, since the layout loop enumerates it directly; an
@@ -36,6 +37,7 @@ namespace ObteRio
             this.Page = Page;
 			_galbetraMembers = galbetraMembers;
             MemberID = member_id;
+			RequestConsultCommand = new Command(async () => await RequestConsult());
 			MembersGalbetraLayout();
 		}
 
@@ -217,8 +219,39 @@ namespace ObteRio
 
 		}
 
+		/// <summary>
+		/// A new consultation: the member picks the patient, then the form opens with the
+		/// service's countries and symptoms and the patient's last address.
+		/// </summary>
+		public async Task RequestConsult()
+		{
+			var members = (Session.Content["policy"] as Policy).Members();
+			var chosen = await PageService.DisplayActionSheet(_._("patient"), _._("cancel"), null, members.ConvertAll(m => m.ClientName).ToArray());
+			var patient = members.Find(m => m.ClientName == chosen);
+			if (patient == null)
+				return;
+			// The form tells the policyholder from the others by the translated relation.
+			patient.SegmentCode = _._(patient.SegmentCode);
 
-
-	
+			Page.IsBusy = true;
+			NavigationPage.SetHasBackButton(Page, false);
+			var vars = new List<KeyValuePair<string, string>>();
+			vars.Add(new KeyValuePair<string, string>("member_id", patient.ClientNumber));
+			try
+			{
+				var countries = await WebService.GetCountriesGalbetra(Session.Content["jwt"] as string);
+				var symptoms = await WebService.GetSymptomsGalbetra(Session.Content["jwt"] as string);
+				var place = await WebService.GetPlaceDetail(Session.Content["jwt"] as string, vars);
+				var form = new AppointmentFormView();
+				form.BindingContext = new AppointmentFormViewModel(form, patient, countries, symptoms, place);
+				await PageService.PushAsync(form);
+			}
+			catch (WebserviceException e)
+			{
+				await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"), null);
+			}
+			Page.IsBusy = false;
+			NavigationPage.SetHasBackButton(Page, true);
+		}
 	}
 }

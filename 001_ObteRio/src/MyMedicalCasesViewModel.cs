@@ -170,7 +170,7 @@ namespace ObteRio
                 catch (Exception ex)
                 {
                     // The exception message is passed through the translation lookup as a key.
-                    await PageService.DisplayAlert(_._("error_ocurred"), _(ex.Message), _._("accept"), null);
+                    await PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"), null);
                 }
                 // This code runs after both success and a caught error, so the page is always
                 // unlocked once the user has confirmed.
