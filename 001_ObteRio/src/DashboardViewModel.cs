@@ -102,7 +102,7 @@ namespace ObteRio
 
             // Returns true only when the user picks the confirm button; cancel leaves the session
             // untouched.
-            var aceptar = await PageService.DisplayAlert(_._("shure_go_out"), _._(""), _._("shure_go_out_ok"), _._("shure_go_out_cancel"));
+            var aceptar = await PageService.DisplayAlert(_._("shure_go_out"), _._("shure_go_out_message"), _._("shure_go_out_ok"), _._("shure_go_out_cancel"));
 
             if (aceptar)
             {
