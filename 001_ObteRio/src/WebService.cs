@@ -100,14 +100,29 @@ namespace ObteRio
         async Task<Response> Call(string endpoint, string jwt, IEnumerable<KeyValuePair<string, string>> vars = null)
         {
             JObject envelope = await Envelope(await Send(HttpMethod.Post, endpoint, jwt, vars));
-            return envelope.ToObject<Response>();
+            return Read(() => envelope.ToObject<Response>());
         }
 
         async Task<T> Fetch<T>(string endpoint, string jwt, IEnumerable<KeyValuePair<string, string>> vars = null)
         {
             JObject envelope = await Envelope(await Send(HttpMethod.Post, endpoint, jwt, vars));
             JToken data = envelope["data"];
-            return data == null || data.Type == JTokenType.Null ? default(T) : data.ToObject<T>();
+            return data == null || data.Type == JTokenType.Null ? default(T) : Read(() => data.ToObject<T>());
+        }
+
+        /// <summary>
+        /// A reply whose data does not have the expected shape is a failure of the call too.
+        /// </summary>
+        static T Read<T>(Func<T> read)
+        {
+            try
+            {
+                return read();
+            }
+            catch (JsonException e)
+            {
+                throw new WebserviceException(0, e.Message);
+            }
         }
 
         async Task<Stream> Download(HttpMethod method, string url, string jwt, IEnumerable<KeyValuePair<string, string>> vars = null)
@@ -126,7 +141,8 @@ namespace ObteRio
 
         public async Task<Response> Get(string endpoint)
         {
-            return (await Envelope(await Send(HttpMethod.Get, endpoint, null, null))).ToObject<Response>();
+            JObject envelope = await Envelope(await Send(HttpMethod.Get, endpoint, null, null));
+            return Read(() => envelope.ToObject<Response>());
         }
 
         public Task<Response> Post(string endpoint, List<KeyValuePair<string, string>> vars = null) => Call(endpoint, null, vars);
@@ -156,7 +172,7 @@ namespace ObteRio
         public async Task<Response> Auth(string policy, string password)
         {
             JObject envelope = await Envelope(await Send(HttpMethod.Post, "auth", null, Vars("policy", policy, "password", password)), false);
-            return envelope.ToObject<Response>();
+            return Read(() => envelope.ToObject<Response>());
         }
 
         public Task<Response> ChangePassword(string jwt, string oldPassword, string newPassword) => Call("change_password", jwt, Vars("old_password", oldPassword, "new_password", newPassword));
