@@ -29,6 +29,7 @@ namespace ObteRio
         public ChangePasswordPopupModel(PopupPage popup)
         {
             _popup = popup;
+            CanCancel = true;
             // The async lambda is awaited inside the command, so exceptions other than
             // WebserviceException escape to the command.
             ChangePasswordCommand = new Command(async () => await ChangePassword());

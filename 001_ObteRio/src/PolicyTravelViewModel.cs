@@ -176,10 +176,8 @@ namespace ObteRio
                         break;
                 }
 
-                // Every country that does not match overwrites the destination with " - " unless
-                // the option is "1", so the result depends on list order. With option "2" and a
-                // match before the last entry, a later non-matching country resets it to " - ".
-                // With option "1" and no match, the destination stays null.
+                // Without a matching country the destination shows " - " unless the option is "1",
+                // where it stays null; a country that does not match never replaces a match.
                 foreach (var country in Countries)
                 {
                     if (country.IsoNum == Policy.PaisDestino)
@@ -188,7 +186,7 @@ namespace ObteRio
                         // the country list.
                         PolicyCountryDestination = Policy.PaisDestino == "840" ? _._("system_country_840") : country.Name;
 
-                    } else if (Policy.Option != "1")
+                    } else if (Policy.Option != "1" && PolicyCountryDestination == null)
                     {
                         PolicyCountryDestination = " - ";
                     }                    
