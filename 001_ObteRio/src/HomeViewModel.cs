@@ -47,6 +47,8 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
             menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_provider_search_title", "dashboard_provider_search", "heading__provider_search.png", () => PageService.PushAsync(new ProviderSearchView((ProviderSearch)Session.Content["searchProvider"]))));
+            menu.Add(Entry("dashboard_network_provider_search_title", "dashboard_network_provider_search", "heading__provider_search.png", async () => await PageService.PushAsync(new NetworkProviderSearchView(await WebService.ProviderSearchNetwork(Session.Content["jwt"] as string, LanguageService.Current)))));
             return menu;
         }
 

@@ -35,7 +35,7 @@ namespace ObteRio
             // Copied once from the session at construction, so later changes to the session value
             // are not picked up by this view model.
             ImBeautiful = this.Session.ImBeautiful;
-            Lang = LanguageService.Instance;
+            Lang = ObteRio.LanguageService.Instance;
             ProvidersNetworkData = networkProviderData;
             // Localized text for the empty state. It is shown through ProviderLabelVisible, which
             // ends up true when no accordion entries were built.
@@ -188,7 +188,6 @@ namespace ObteRio
                 // null Id is skipped as well.
                 if (!ids.Contains(providers.Id))
                 {
-                    List<SimpleObjectNetwork> simpleObjectList = new List<SimpleObjectNetwork>();
                     String city = providers.City;
                     String country = providers.Country;
                     // Address is reset for each provider, so after line 206 it holds only this
@@ -591,12 +590,6 @@ namespace ObteRio
                     };
 
                     StackLayout stacklayoutContent = staylayout;
-
-                    ListView list = new ListView
-                    {
-                        ItemsSource = simpleObjectList,
-                        ItemTemplate = new DataTemplate(typeof(ListDataViewCellNetwork))
-                    };
 
                     // The header shows the provider name, and its body is the detail stack built
                     // above.

@@ -64,7 +64,7 @@ namespace ObteRio
 
         public NetworkProviderSearchViewModel(ContentPage page, ProviderSearch providerCountry)
         {
-            Lang = LanguageService.Instance;
+            Lang = ObteRio.LanguageService.Instance;
 
             ImBeautiful = Session.ImBeautiful;
 
@@ -187,6 +187,34 @@ namespace ObteRio
         async Task MultipleSelect(List<StandarObjectList> DataSelect, string select)
         {
             await PageService.PushPopupAsync(new MultipleSelectView(DataSelect, select), true);
+        }
+
+        /// <summary>
+        /// Loads the cities of the chosen country, after the "all" entry, and selects "all".
+        /// </summary>
+        public async Task select_country()
+        {
+            try
+            {
+                var collection = new List<KeyValuePair<string, string>>();
+                collection.Add(new KeyValuePair<string, string>("country", CountrySelected?.ObjectId));
+                CitySearch = await WebService.GetCityNetwork(Session.Content["jwt"] as string, collection);
+
+                var cities = new List<StandarObjectList>() { };
+                cities.Add(new StandarObjectList() { ObjectId = "", ObjectName = _._("all") });
+                foreach (var temp in CitySearch)
+                {
+                    cities.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
+                }
+                Cities = cities;
+                OnPropertyChanged("Cities");
+                CitySelected = cities[0];
+                OnPropertyChanged("CitySelected");
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("message_information"), ex.Message, _._("accept"), null);
+            }
         }
 
         async Task Search()

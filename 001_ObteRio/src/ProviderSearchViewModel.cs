@@ -66,7 +66,7 @@ namespace ObteRio
 
         public ProviderSearchViewModel(ContentPage page, ProviderSearch providerCountry)
         {
-            Lang = LanguageService.Instance;
+            Lang = ObteRio.LanguageService.Instance;
             ImBeautiful = Session.ImBeautiful;
             Page = page;
             ProviderName = "";
@@ -120,8 +120,8 @@ namespace ObteRio
             Providertypes = tmpProviders;
 
 
-            // Cities holds only the "all" entry here and nothing else in this class adds to it, so
-            // "ville" is sent as "0" unless CitySelected is changed from outside.
+            // Cities starts with only the "all" entry; select_country fills it with the chosen
+            // country's cities.
             Cities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             CitySelected = Cities[0];
 
@@ -190,6 +190,34 @@ namespace ObteRio
         private async Task MultipleSelect(List<StandarObjectList> DataSelect, string select)
         {
             await PageService.PushPopupAsync(new MultipleSelectView(DataSelect, select), true);
+        }
+
+        /// <summary>
+        /// Loads the cities of the chosen country, after the "all" entry, and selects "all".
+        /// </summary>
+        public async Task select_country()
+        {
+            try
+            {
+                List<KeyValuePair<string, string>> cityFields = new List<KeyValuePair<string, string>>();
+                cityFields.Add(new KeyValuePair<string, string>("pays", CountrySelected?.ObjectId));
+                CitySearch = await WebService.GetCity(Session.Content["jwt"] as string, cityFields);
+
+                var cities = new List<StandarObjectList>();
+                cities.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
+                foreach (var item in CitySearch)
+                {
+                    cities.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
+                }
+                Cities = cities;
+                OnPropertyChanged("Cities");
+                CitySelected = cities[0];
+                OnPropertyChanged("CitySelected");
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("message_information"), ex.Message, _._("accept"), null);
+            }
         }
 
         async Task Search()
