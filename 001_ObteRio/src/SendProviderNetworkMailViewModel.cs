@@ -61,18 +61,14 @@ namespace ObteRio
             try
             {
                 await WebService.MailProviderNetwork(Session.Content["jwt"] as string, fields);
-                Cancel();
                 await PageService.DisplayAlert(_._("success"), _._("success_message_email"), _._("accept"));
             }
             catch (WebserviceException e)
             {
-                // The popup stays open with its buttons back, so the member can correct the address.
-                VisibleButton = true;
-                VisibleIndicator = false;
-                OnPropertyChanged("VisibleButton");
-                OnPropertyChanged("VisibleIndicator");
                 await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"));
             }
+            // The Send button has swapped the buttons for the spinner, so the popup closes either way.
+            Cancel();
         }
     }
 }
