@@ -18,11 +18,16 @@ namespace ObteRio.Tests
         public Phone Phone { get; }
         public string WorkFolder { get; } = Path.Combine(Path.GetTempPath(), "obterio-tests-" + Guid.NewGuid().ToString("N"));
 
+        readonly StringWriter _output = new StringWriter();
+
+        /// <summary>What the phone printed since the last start: screens and device lines (Opening: ..., Shared: ...).</summary>
+        public string Output => _output.ToString();
+
         public AppFixture()
         {
             Api = Server.Start("http://127.0.0.1:0");
             Environment.SetEnvironmentVariable("OBTERIO_API", Api.Urls.First());
-            Phone = Phone.Start(() => new App(), TextWriter.Null, WorkFolder);
+            Phone = Phone.Start(() => new App(), _output, WorkFolder);
         }
 
         /// <summary>
@@ -35,6 +40,7 @@ namespace ObteRio.Tests
             Xamarin.Forms.Application.Current?.Properties.Clear();
             File.Delete(Path.Combine(WorkFolder, Phone.SettingsFileName));
             LanguageService.Instance.Change("en_US");
+            _output.GetStringBuilder().Clear();
             return Restart();
         }
 
@@ -70,6 +76,10 @@ namespace ObteRio.Tests
         public string Tab(string name) => Run("tab " + Number(name));
 
         public string Answer(string choice) => Run("answer " + choice);
+
+        /// <summary>A file the app shared, as text (a PDF's text is Latin-1).</summary>
+        public string Shared(string name) =>
+            System.Text.Encoding.Latin1.GetString(File.ReadAllBytes(Path.Combine(WorkFolder, "shared", name)));
 
         public string Translate(string key) => LanguageService.Instance.Translate(key);
 

@@ -1,8 +1,5 @@
-using System.Reflection;
-using System.Text;
 using InsurerApi;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace ObteRio.Tests
@@ -50,9 +47,6 @@ namespace ObteRio.Tests
             Assert.IsType<NetworkProviderSearchView>(_app.Phone.TopPage);
             return _app.Phone.Screen;
         }
-
-        static string Shared(AppFixture app, string name) =>
-            Encoding.Latin1.GetString(File.ReadAllBytes(Path.Combine(app.WorkFolder, "shared", name)));
 
         [Fact]
         public void ProviderSearchByCountryCityAndTypeShowsTheProvidersWithTheirDetails()
@@ -180,18 +174,8 @@ namespace ObteRio.Tests
             Assert.Equal(address != null, screen.Contains("map.png"));
             if (address != null)
             {
-                var spy = DispatchProxy.Create<IPlatformServices, UriSpy>();
-                ((UriSpy)(object)spy).Inner = Device.PlatformServices;
-                Device.PlatformServices = spy;
-                try
-                {
-                    _app.Tap("map.png");
-                }
-                finally
-                {
-                    Device.PlatformServices = ((UriSpy)(object)spy).Inner;
-                }
-                Assert.Equal(address, ((UriSpy)(object)spy).Opened.Single().ToString());
+                _app.Tap("map.png");
+                Assert.Contains("Opening: " + address + "\n", _app.Output);
             }
         }
 
@@ -205,14 +189,14 @@ namespace ObteRio.Tests
             _app.Tap("download.png");
             Assert.Equal(T("slow_operation_title"), _app.Phone.PendingAlert.Title);
             _app.Answer(T("accept"));
-            string one = Shared(_app, "InfoProviderNetwork.pdf");
+            string one = _app.Shared("InfoProviderNetwork.pdf");
             Assert.StartsWith("%PDF", one);
             Assert.Contains("providerName: Hospital Vozandes", one);
             Assert.DoesNotContain("Omni", one);
 
             _app.Tap("PDF");
             _app.Answer(T("accept"));
-            string all = Shared(_app, "InfoAllProvidersNetwork.pdf");
+            string all = _app.Shared("InfoAllProvidersNetwork.pdf");
             Assert.Contains("Network providers: 3", all);
             Assert.Contains("providerName: Centro Medico Pediatrico Quito", all);
             Assert.Contains("providerName: Omni Hospital", all);
@@ -233,22 +217,6 @@ namespace ObteRio.Tests
             Assert.Null(_app.Phone.TopPopup);
             Assert.Contains("To: member@example.com", Store.Outbox.Last());
             Assert.Contains(T("provider_name") + ": Laboratorio Clinico Chopo", Store.Outbox.Last());
-        }
-
-        /// <summary>Passes the phone's platform services through, noting the addresses opened.</summary>
-        public class UriSpy : DispatchProxy
-        {
-            public IPlatformServices Inner;
-            public List<Uri> Opened = new List<Uri>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                if (method.Name == nameof(IPlatformServices.OpenUriAction))
-                {
-                    Opened.Add((Uri)args[0]);
-                }
-                return method.Invoke(Inner, args);
-            }
         }
     }
 }
