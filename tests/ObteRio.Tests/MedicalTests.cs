@@ -1,5 +1,4 @@
 using System.IO.Compression;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using InsurerApi;
 using Xamarin.Essentials;
@@ -39,14 +38,6 @@ namespace ObteRio.Tests
         {
             string screen = _app.Phone.Screen;
             return int.Parse(Regex.Matches(screen.Substring(0, screen.IndexOf("\n" + label + "\n", StringComparison.Ordinal)), @"\[(\d+)\]").Last().Groups[1].Value);
-        }
-
-        string Shared(string name)
-        {
-            string path = Path.Combine(_app.WorkFolder, "shared", name);
-            if (File.Exists(path))
-                File.Delete(path);
-            return path;
         }
 
         [Fact]
@@ -99,24 +90,24 @@ namespace ObteRio.Tests
         [Fact]
         public void LetterIsSharedAsThePdfOfTheCase()
         {
-            string file = Shared("24001_Carlos Andrade.pdf");
             OpenMedicalCases();
             _app.Tap(T("label_search"));
             _app.Tap("eob.png");
             _app.Answer(T("accept"));
-            Assert.StartsWith("%PDF", File.ReadAllText(file));
-            Assert.Contains("Guarantee of payment", File.ReadAllText(file));
+            Assert.Contains("Shared: 24001_Carlos Andrade.pdf (application/pdf", _app.Output);
+            Assert.StartsWith("%PDF", _app.Shared("24001_Carlos Andrade.pdf"));
+            Assert.Contains("Guarantee of payment", _app.Shared("24001_Carlos Andrade.pdf"));
         }
 
         [Fact]
         public void ExcelSharesTheSpreadsheetOfTheSearch()
         {
-            string file = Shared("MedicalCases.xlsx");
             OpenMedicalCases();
             _app.Pick(T("provider_name"), "Hospital Metropolitano");
             _app.Tap(T("label_Excel"));
             _app.Answer(T("accept"));
-            using var xlsx = ZipFile.OpenRead(file);
+            Assert.Contains("Shared: MedicalCases.xlsx", _app.Output);
+            using var xlsx = ZipFile.OpenRead(Path.Combine(_app.WorkFolder, "shared", "MedicalCases.xlsx"));
             string sheet = new StreamReader(xlsx.GetEntry("xl/worksheets/sheet1.xml").Open()).ReadToEnd();
             Assert.Equal(new[] { "24001", "24004" }, SeedCases.Where(sheet.Contains));
         }
@@ -169,7 +160,6 @@ namespace ObteRio.Tests
         [Fact]
         public void TelemedicineListsTheConsultsAndShowsRoomAndDischargeNote()
         {
-            string note = Shared("DischargeNote.pdf");
             _app.SignIn();
             string screen = _app.Tap(T("telemedicine"));
             Assert.IsType<MyAppointmentView>(_app.Phone.TopPage);
@@ -177,18 +167,8 @@ namespace ObteRio.Tests
 
             _app.Tap(T("view_details"));
             Assert.IsType<GeneralConsultView>(_app.Phone.TopPage);
-            var opener = Browser.Opener;
-            string opened = null;
-            Browser.Opener = uri => { opened = uri; return Task.CompletedTask; };
-            try
-            {
-                _app.Tap("https://meet.example.test/room/5002");
-            }
-            finally
-            {
-                Browser.Opener = opener;
-            }
-            Assert.Equal("https://meet.example.test/room/5002", opened);
+            _app.Tap("https://meet.example.test/room/5002");
+            Assert.Contains("Opening: https://meet.example.test/room/5002", _app.Output);
             Assert.DoesNotContain(T("discharge_note"), _app.Phone.Screen);
 
             _app.Run("back");
@@ -198,7 +178,8 @@ namespace ObteRio.Tests
             Assert.Contains("Red pharynx, no exudate.", screen);
             _app.Tap(T("discharge_note"));
             _app.Answer(T("accept"));
-            Assert.Contains("Diagnosis: J02.9", File.ReadAllText(note));
+            Assert.Contains("Shared: DischargeNote.pdf", _app.Output);
+            Assert.Contains("Diagnosis: J02.9", _app.Shared("DischargeNote.pdf"));
         }
 
         /// <summary>
