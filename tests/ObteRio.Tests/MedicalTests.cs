@@ -157,6 +157,63 @@ namespace ObteRio.Tests
             Assert.IsType<MedicalNotificationView>(_app.Phone.TopPage);
         }
 
+        /// <summary>
+        /// Opens a page as the contact pages' buttons do (those pages and buttons belong to the
+        /// claims area), on the phone's UI thread.
+        /// </summary>
+        string OpenFromContact(Func<Xamarin.Forms.Page> page)
+        {
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(page()));
+            return _app.Run("");
+        }
+
+        [Fact]
+        public void CallbackRequestSendsTheReasonAndTheCallDate()
+        {
+            _app.SignIn();
+            string screen = OpenFromContact(() => new CallBackFuncionalityView());
+            Assert.Contains("Laura Medina", screen);
+            _app.Pick(T("patient"), "Lucia Andrade");
+            _app.Pick(T("callback_reason"), T("claims"));
+            _app.Type(T("description"), "Question about claim 24001");
+            _app.Run("date " + _app.Number(T("call_date")) + " 2026-12-20");
+            _app.Tap(T("send"));
+            Assert.Equal(T("success_message"), _app.Phone.PendingAlert.Message);
+            _app.Answer(T("accept"));
+            Assert.IsType<HomeView>(_app.Phone.TopPage);
+            var sent = Store.Section("callback_requests")["1000001"][0];
+            Assert.Equal("Lucia Andrade", (string)sent["patient"]);
+            Assert.Equal(T("claims"), (string)sent["callback_reason"]);
+            Assert.StartsWith("12/20/2026", (string)sent["call_date"]);
+        }
+
+        [Fact]
+        public void PreexistingConditionSendsThePatientAndTheFile()
+        {
+            string scan = Path.Combine(_app.WorkFolder, "scan.jpg");
+            File.WriteAllBytes(scan, new byte[300]);
+            _app.SignIn("7150001", "travel1");
+            OpenFromContact(() => new PreexistingConditionView());
+            _app.Pick(T("patient"), "Pedro Rivas");
+            _app.Phone.FilePick = _ => Task.FromResult(new FileResult(scan));
+            try
+            {
+                _app.Tap("search.png");
+            }
+            finally
+            {
+                _app.Phone.FilePick = null;
+            }
+            _app.Tap(T("send"));
+            Assert.Equal(T("success"), _app.Phone.PendingAlert.Title);
+            _app.Answer(T("accept"));
+            var sent = Store.Section("preexisting_conditions")["7150001"][0];
+            Assert.Equal("Pedro Rivas", (string)sent["patient"]);
+            Assert.Equal("Ana Rivas", (string)sent["policy_owner"]);
+            Assert.Equal("scan.jpg", (string)sent["file_1_name"]);
+            Assert.Equal(300, (int)sent["file_1_size"]);
+        }
+
         [Fact]
         public void TelemedicineListsTheConsultsAndShowsRoomAndDischargeNote()
         {
