@@ -17,14 +17,14 @@ namespace ObteRio
     {
         public ObservableCollection<string> Symptoms { get; set; } = new ObservableCollection<string>()
         {
-            LanguageService.Instance.Translate("pain"),
+            LanguageService.Instance.Translate("Pain"),
             LanguageService.Instance.Translate("fever"),
-            LanguageService.Instance.Translate("fatigue"),
-            LanguageService.Instance.Translate("nausea"),
-            LanguageService.Instance.Translate("vomiting"),
-            LanguageService.Instance.Translate("cough"),
+            LanguageService.Instance.Translate("Fatigue"),
+            LanguageService.Instance.Translate("Nausea"),
+            LanguageService.Instance.Translate("Vomiting"),
+            LanguageService.Instance.Translate("Cough"),
             LanguageService.Instance.Translate("difficultyBreathing"),
-            LanguageService.Instance.Translate("headache")
+            LanguageService.Instance.Translate("Headache")
         };
 
         /// <summary>
