@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 
 
-using Rg.Plugins.Popup.Pages;
 
 
 
@@ -12,7 +11,6 @@ using Rg.Plugins.Popup.Pages;
 
 
 
-using Xamarin.Essentials;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Rg.Plugins.Popup.Extensions;
 
 namespace ObteRio
 {
@@ -159,8 +158,8 @@ namespace ObteRio
             DownloadNotaAclaratoriaCommand = new Command(async () => await DownloadNotaAclaratoria());
             DownloadAvisoPrimaCommand = new Command(async () => await DownloadAvisoPrima());
             DownloadTarjetasMembresiaCommand = new Command(async () => await DownloadTarjetasMembresia());
-            // This command opens the ID card view rather than downloading a file.
-            DownloadTarjetasUSAConvenienceCommand = new Command(() => GoToIdCard());
+            // This command opens the USA convenience ID cards rather than downloading a file.
+            DownloadTarjetasUSAConvenienceCommand = new Command(() => GoToIdCardUS());
             DownloadContratoCommand = new Command(async () => await DownloadContrato());
             DownloadAnexoACommand = new Command(async () => await DownloadAnexoA());
             DownloadAnexoBCommand = new Command(async () => await DownloadAnexoB());
@@ -264,7 +263,7 @@ namespace ObteRio
                 {
                     // The exception message is passed through the translation lookup as a key, so
                     // messages with a matching key show localized text.
-                    await this.PageService.DisplayAlert(_._("error_ocurred"), _(ex.Message), _._("accept"), null);
+                    await this.PageService.DisplayAlert(_._("error_ocurred"), _._(ex.Message), _._("accept"), null);
                 }
 
                 Page.IsBusy = false;

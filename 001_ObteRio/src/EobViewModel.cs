@@ -12,6 +12,15 @@ namespace ObteRio
         public PolicyEob[] PolicyEobs { get; set; }
         public List<View> EobsStacks { get; private set; }
 
+        public EobViewModel(ContentPage page)
+        {
+            ImBeautiful = Session.ImBeautiful;
+            Page = page;
+            PolicyEobs = Session.Content["eobs"] as PolicyEob[];
+            ContentStyle = (Style)Resource("ViewText");
+            EobsLayout();
+        }
+
         private void EobsLayout()
         {
             // Each call starts a new list, so the views from an earlier build are dropped rather

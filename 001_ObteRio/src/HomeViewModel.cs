@@ -47,6 +47,10 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
             menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_my_plan_title", "dashboard_my_plan", "heading__lista_ok.png", () => PageService.PushAsync(new PlanView())));
+            menu.Add(Entry("dashboard_my_documents_title", "dashboard_my_documents", "heading__lista_ok.png", ShowDocuments));
+            menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
+            if (Policy.Compania == "715") menu.Add(Entry("dashboard_my_extend_title", "dashboard_my_extend", "heading__renovar.png", () => PageService.PushAsync(new ExtendView())));
             return menu;
         }
 
@@ -57,6 +61,23 @@ namespace ObteRio
         {
             _tabbedPage.CurrentPage = _tabbedPage.Children[2];
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// My documents shows the documents the policy may see, so their validation is loaded
+        /// first.
+        /// </summary>
+        private async Task ShowDocuments()
+        {
+            try
+            {
+                DocumentValidation validation = await WebService.GetValidationDocument(Session.Content["jwt"] as string);
+                await PageService.PushAsync(new DocumentsView(validation));
+            }
+            catch (WebserviceException e)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"));
+            }
         }
 
         private View Entry(string titleKey, string descriptionKey, string icon, Func<Task> open)

@@ -1,9 +1,7 @@
 using System;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Xamarin.Forms.Xaml;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using System.IO;
 
 namespace ObteRio
@@ -14,6 +12,7 @@ namespace ObteRio
 	/// </summary>
 	public class IdCardExpandViewModel : BaseViewModel
 	{
+		public bool ImBeautiful { get; set; }
 		public ICommand SharedIdCard { get; private set; }
 		public ICommand FlipIdCard { get; private set; }
 		public ImageSource Imagen { get; private set; }
@@ -41,6 +40,7 @@ namespace ObteRio
 		/// </summary>
 		public IdCardExpandViewModel(ContentPage Page, PolicyMember member)
 		{
+			ImBeautiful = Session.ImBeautiful;
 			Policy = (Policy)Session.Content["policy"];
 			_documents = Session.Content["documents"] as Documents;
 			FlipCard = true;

@@ -21,7 +21,7 @@ namespace ObteRio
 			InitializeComponent();
 			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
-			// The view model gets this page; the list binds lstMembersUS and SelcetedItem two-way.
+			// The view model gets this page; the list binds lstMembersUS and SelectedItem two-way.
 			BindingContext = new IdCardUSViewModel(this);
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 namespace ObteRio
 {
     public partial class IdCardView : RalsavoContentPage

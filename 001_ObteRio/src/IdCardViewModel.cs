@@ -1,12 +1,9 @@
 using System;
 using Xamarin.Forms;
-using Rg.Plugins.Popup.Services;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.IO;
 using System.Windows.Input;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 
 namespace ObteRio
 {
@@ -157,6 +154,7 @@ namespace ObteRio
 						IdCardImgBack = CardImgBack,
 						IsVisibleTextVG = IsVisibleTextVG,
 						IsVisibleTextVGS = IsVisibleTextVGS,
+						ImBeautiful = ImBeautiful,
 						ShareIdCard = new Command(async () =>
 						{
 							await GoToShareIdCard(_member, prueba);
@@ -181,6 +179,7 @@ namespace ObteRio
 						IdCardImgBack = CardImgBack,
 						IsVisibleTextVG = IsVisibleTextVG,
 						IsVisibleTextVGS = IsVisibleTextVGS,
+						ImBeautiful = ImBeautiful,
 						ShareIdCard = new Command(async () =>
 						{
 							await GoToShareIdCard(_member, prueba);

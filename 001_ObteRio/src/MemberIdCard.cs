@@ -1,5 +1,4 @@
 using System;
-using System.Net.Http;
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -29,6 +28,9 @@ namespace ObteRio
         /// </summary>
         public bool IsVisibleTextVG { get; set; }
         public bool IsVisibleTextVGS { get; set; }
+        public bool IsVisibleText { get; set; }
+        public bool IsBackVisibleText { get; set; }
+        public bool ImBeautiful { get; set; }
         public ImageSource IdCardImgFront { get; set; }
         public ImageSource IdCardImgBack { get; set; }
         /// <summary>

@@ -1,7 +1,4 @@
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Enums;
 
 namespace ObteRio
 {

@@ -1,9 +1,7 @@
-using System.Net.Http;
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Xamarin.Forms;
-using Newtonsoft.Json;
-using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup.Extensions;
 
 
 namespace ObteRio
@@ -44,6 +42,23 @@ namespace ObteRio
         Style SeparatorStyle { get; set; }
         Style TitleStyle { get; set; }
         Style ContentStyle { get; set; }
+
+        /// <summary>
+        /// The trip as the session's policy holds it: number, option, dates, the days from the
+        /// start to the end of coverage, and its members.
+        /// </summary>
+        public SubmitExtendViewModel()
+        {
+            ImBeautiful = Session.ImBeautiful;
+            Policy = (Policy)Session.Content["policy"];
+            PolicyNumber = Policy.PolicyNumber;
+            PolicyOption = Policy.Option;
+            PolicyEffectiveDate = Policy.EffectiveDateFormated;
+            PolicyEndCoverage = Policy.EndCoverageFormated;
+            PolicyTotalDays = (DateTime.Parse(Policy.EndCoverageFormated, CultureInfo.InvariantCulture) - DateTime.Parse(Policy.EffectiveDateFormated, CultureInfo.InvariantCulture)).Days.ToString();
+            ContentStyle = (Style)Resource("ViewText");
+            MembersLayout();
+        }
 
         /// <summary>
         /// Rebuilds the amendment and exclusion blocks from Policy in array order, amendments

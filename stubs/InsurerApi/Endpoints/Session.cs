@@ -96,6 +96,7 @@ namespace InsurerApi.Endpoints
             string name = call.Request.RouteValues["name"]?.ToString();
             var lines = new List<string> { "Document: " + name, "Policy: " + call.PolicyNumber, "Policy holder: " + (string)call.Policy["client_name"] };
             lines.AddRange(call.Request.Query.Select(pair => pair.Key + ": " + pair.Value));
+            lines.AddRange(call.Fields.Select(pair => pair.Key + ": " + pair.Value));
             return Results.File(Pdf.Of(lines.ToArray()), "application/pdf", name + ".pdf");
         }
 

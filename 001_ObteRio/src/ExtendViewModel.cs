@@ -1,0 +1,26 @@
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ObteRio
+{
+    /// <summary>
+    /// The travel policy's extension page: extend the coverage opens the trip's details.
+    /// </summary>
+    public class ExtendViewModel : BaseViewModel
+    {
+        public bool ImBeautiful { get; set; }
+        public ICommand SubmitExtendCommand { get; private set; }
+
+        public ExtendViewModel()
+        {
+            ImBeautiful = Session.ImBeautiful;
+            SubmitExtendCommand = new Command(async () => await SubmitExtend());
+        }
+
+        async Task SubmitExtend()
+        {
+            await PageService.PushAsync(new SubmitExtendView());
+        }
+    }
+}
