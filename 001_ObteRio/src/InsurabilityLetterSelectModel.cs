@@ -28,7 +28,7 @@ namespace ObteRio
         public List<StandarObjectList> LanguageDocument { get; private set; }
         public string SelectedMember { get { return _selectedMember; } set { _selectedMember = value; CheckCanComment(); } }
         public StandarObjectList LanguageSelected { get { return _languageSelected; } set { _languageSelected = value; CheckCanComment(); } }
-        public bool CanComment { get { return _canComment; } private set { _canComment = value; OnPropertyChanged("CanComment"); } }
+        public bool CanComment { get { return _canComment; } private set { _canComment = value; OnPropertyChanged("CanComment"); (CommentCommand as Command)?.ChangeCanExecute(); } }
         public ICommand CommentCommand { get; private set; }
         public ICommand CancelCommand { get; private set; }
         // Needed to pop the popup from the navigation stack, thus 'closing' it
@@ -47,9 +47,8 @@ namespace ObteRio
                 new StandarObjectList { ObjectId = "EN", ObjectName = _._("english") },
                 new StandarObjectList { ObjectId = "PT", ObjectName = _._("portuguese") }
             };
-            CommentCommand = new Command(async () => await Download());
+            CommentCommand = new Command(async () => await Download(), () => _canComment);
             CancelCommand = new Command(Cancel);
-            CheckCanComment();
         }
 
         public bool CheckCanComment()

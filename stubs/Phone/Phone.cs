@@ -143,6 +143,8 @@ public sealed class Phone
     {
         MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, args) => _alerts.Add(new Alert(args)));
         MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, args) => _alerts.Add(new Alert(args)));
+        MessagingCenter.Subscribe<IdCardExpandView>(this, "SetLandscapeModeOn", _ => Note("Orientation: landscape"));
+        MessagingCenter.Subscribe<IdCardExpandView>(this, "SetLandscapeModeOff", _ => Note("Orientation: portrait"));
     }
 
     void CloseApp()
