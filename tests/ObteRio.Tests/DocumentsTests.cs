@@ -1,5 +1,3 @@
-using System.Text;
-using System.Text.Json.Nodes;
 using InsurerApi;
 using Xamarin.Forms;
 using Xunit;
@@ -22,19 +20,16 @@ namespace ObteRio.Tests
 
         string T(string key) => _app.Translate(key);
 
-        string SharedFolder => Path.Combine(_app.WorkFolder, "shared");
+        /// <summary>The text of a file the app has just shared (the lines of the stand-in's PDF).</summary>
+        string Shared(string name)
+        {
+            Assert.Contains("Shared: " + name, _app.Output);
+            return _app.Shared(name);
+        }
 
-        /// <summary>The text of a file the app shared (the lines of the stand-in's PDF).</summary>
-        string Shared(string name) => File.ReadAllText(Path.Combine(SharedFolder, name), Encoding.Latin1);
-
-        /// <summary>Signs in, opens My documents; nothing shared yet.</summary>
         string MyDocuments(string policy = "1000001", string password = "secret1")
         {
             _app.SignIn(policy, password);
-            if (Directory.Exists(SharedFolder))
-            {
-                Directory.Delete(SharedFolder, true);
-            }
             return _app.Tap(T("dashboard_my_documents_title"));
         }
 
@@ -48,14 +43,13 @@ namespace ObteRio.Tests
         [Fact]
         public void PlanDocumentAsksThenIsDownloadedAndShared()
         {
-            MyDocuments();
-            _app.Run("back");
+            _app.SignIn();
             _app.Tap(T("dashboard_my_plan_title"));
             Assert.IsType<PlanView>(_app.Phone.TopPage);
             _app.Tap("Table of benefits");
             Assert.Equal(T("slow_operation_title"), _app.Phone.PendingAlert.Title);
             _app.Answer(T("cancel"));
-            Assert.False(Directory.Exists(SharedFolder));
+            Assert.DoesNotContain("Shared:", _app.Output);
 
             _app.Tap("Table of benefits");
             _app.Answer(T("accept"));
@@ -138,17 +132,12 @@ namespace ObteRio.Tests
             string client = policy == "1000001" ? "C1001" : "T2001";
             Assert.Contains("(insured: " + client + ")", Shared("DIGITAL_ID_CARD_RALSAVO.pdf"));
 
-            var orientation = new List<string>();
-            MessagingCenter.Subscribe<IdCardExpandView>(this, "SetLandscapeModeOn", _ => orientation.Add("landscape"));
-            MessagingCenter.Subscribe<IdCardExpandView>(this, "SetLandscapeModeOff", _ => orientation.Add("portrait"));
             screen = _app.Tap(T("expand"));
             Assert.IsType<IdCardExpandView>(_app.Phone.TopPage);
             Assert.Contains(name, screen);
             Assert.DoesNotContain(name, _app.Tap(T("flip_card")));
             _app.Run("back");
-            MessagingCenter.Unsubscribe<IdCardExpandView>(this, "SetLandscapeModeOn");
-            MessagingCenter.Unsubscribe<IdCardExpandView>(this, "SetLandscapeModeOff");
-            Assert.Equal(new[] { "landscape", "portrait" }, orientation);
+            Assert.Matches("Orientation: landscape\n(.|\n)*Orientation: portrait\n", _app.Output);
         }
 
         [Fact]
