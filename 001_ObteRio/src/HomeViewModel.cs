@@ -49,6 +49,8 @@ namespace ObteRio
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
             menu.Add(Entry("dashboard_provider_search_title", "dashboard_provider_search", "heading__provider_search.png", () => PageService.PushAsync(new ProviderSearchView((ProviderSearch)Session.Content["searchProvider"]))));
             menu.Add(Entry("dashboard_network_provider_search_title", "dashboard_network_provider_search", "heading__provider_search.png", async () => await PageService.PushAsync(new NetworkProviderSearchView(await WebService.ProviderSearchNetwork(Session.Content["jwt"] as string, LanguageService.Current)))));
+            menu.Add(Entry("dashboard_my_medical_cases_title", "dashboard_my_medical_cases", "heading__medical_cases.png", OpenMedicalCases));
+            menu.Add(Entry("telemedicine", "view_consults", "heading__telemedicine.png", OpenAppointments));
             menu.Add(Entry("dashboard_my_plan_title", "dashboard_my_plan", "heading__lista_ok.png", () => PageService.PushAsync(new PlanView())));
             menu.Add(Entry("dashboard_my_documents_title", "dashboard_my_documents", "heading__lista_ok.png", ShowDocuments));
             menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
@@ -63,6 +65,40 @@ namespace ObteRio
         {
             _tabbedPage.CurrentPage = _tabbedPage.Children[2];
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The medical cases page needs the statuses and providers of the policy's cases.
+        /// </summary>
+        private async Task OpenMedicalCases()
+        {
+            try
+            {
+                MedicalCases medicalCases = await WebService.GetMedicalCases(Session.Content["jwt"] as string);
+                await PageService.PushAsync(new MyMedicalCasesView(medicalCases));
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
+        }
+
+        /// <summary>
+        /// The telemedicine consults of the member the service knows the policy by.
+        /// </summary>
+        private async Task OpenAppointments()
+        {
+            try
+            {
+                string memberId = await WebService.GetMemberReferenceGalbetra(Session.Content["jwt"] as string);
+                var vars = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("member_id", memberId) };
+                GalbetraMember[] consults = await WebService.GetConsultMemberGalbetra(Session.Content["jwt"] as string, vars);
+                await PageService.PushAsync(new MyAppointmentView(consults, memberId));
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
         }
 
         /// <summary>
