@@ -51,6 +51,10 @@ namespace ObteRio
             menu.Add(Entry("dashboard_network_provider_search_title", "dashboard_network_provider_search", "heading__provider_search.png", async () => await PageService.PushAsync(new NetworkProviderSearchView(await WebService.ProviderSearchNetwork(Session.Content["jwt"] as string, LanguageService.Current)))));
             menu.Add(Entry("dashboard_my_medical_cases_title", "dashboard_my_medical_cases", "heading__medical_cases.png", OpenMedicalCases));
             menu.Add(Entry("telemedicine", "view_consults", "heading__telemedicine.png", OpenAppointments));
+            menu.Add(Entry("dashboard_my_plan_title", "dashboard_my_plan", "heading__lista_ok.png", () => PageService.PushAsync(new PlanView())));
+            menu.Add(Entry("dashboard_my_documents_title", "dashboard_my_documents", "heading__lista_ok.png", ShowDocuments));
+            menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
+            if (Policy.Compania == "715") menu.Add(Entry("dashboard_my_extend_title", "dashboard_my_extend", "heading__renovar.png", () => PageService.PushAsync(new ExtendView())));
             return menu;
         }
 
@@ -94,6 +98,23 @@ namespace ObteRio
             catch (WebserviceException ex)
             {
                 await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
+        }
+
+        /// <summary>
+        /// My documents shows the documents the policy may see, so their validation is loaded
+        /// first.
+        /// </summary>
+        private async Task ShowDocuments()
+        {
+            try
+            {
+                DocumentValidation validation = await WebService.GetValidationDocument(Session.Content["jwt"] as string);
+                await PageService.PushAsync(new DocumentsView(validation));
+            }
+            catch (WebserviceException e)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), e.Message, _._("accept"));
             }
         }
 
