@@ -47,6 +47,12 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
             menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_my_billing_title", "dashboard_my_billing", "heading__facturacion.png", () => PageService.PushAsync(new BillingView())));
+            menu.Add(Entry("dashboard_my_premium_title", "dashboard_my_premium", "heading__prima.png", () => PageService.PushAsync(new PremiumView())));
+            if (Session.Content["pre_renovaciones"] is PreRenewal renewal && renewal.RenewalInformationViewVisible)
+            {
+                menu.Add(Entry("dashboard_renewal_information_title", "dashboard_renewal_information", "heading__policy.png", () => PageService.PushAsync(new RenewalView(renewal))));
+            }
             return menu;
         }
 

@@ -1,5 +1,3 @@
-using Xamarin.Forms;
-
 namespace ObteRio
 {
     public partial class PaymentCreditCardView : RalsavoContentPage

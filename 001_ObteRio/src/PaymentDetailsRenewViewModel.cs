@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http.Headers;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using Newtonsoft.Json;
 using System.Globalization;
-using System.Resources;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Rg.Plugins.Popup.Services;
 
 namespace ObteRio
 {

@@ -1,9 +1,5 @@
 using System;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Newtonsoft.Json;
 
 namespace ObteRio
 {

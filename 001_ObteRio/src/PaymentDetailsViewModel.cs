@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Resources;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Newtonsoft.Json.Serialization;
-using System.Net.Http.Headers;
-using System.Net.Http;
-using Rg.Plugins.Popup.Services;
-using System.Runtime.CompilerServices;
-using Newtonsoft.Json;
 
 namespace ObteRio
 {

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Rg.Plugins.Popup.Services;
-using System.Net.NetworkInformation;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 namespace ObteRio
 {
     public class PaymentHistoryViewModel : BaseViewModel

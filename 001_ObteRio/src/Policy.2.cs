@@ -1,5 +1,4 @@
-using System;
-using Newtonsoft.Json;
+using System.Collections.Generic;
 
 namespace ObteRio
 {
@@ -67,6 +66,27 @@ namespace ObteRio
         public string IsDobleRenovacion { get; set; }
         public string RenovacionActiva { get; set; }
         public string IssuerCode { get; set; }
+
+        /// <summary>
+        /// The payment's form fields, to which the card or electronic-check form adds its own.
+        /// </summary>
+        public List<KeyValuePair<string, string>> Fields()
+        {
+            return new List<KeyValuePair<string, string>>
+            {
+                new KeyValuePair<string, string>("policy_number", PolicyNumber),
+                new KeyValuePair<string, string>("nombre_titular", NombreTitular),
+                new KeyValuePair<string, string>("amount_pay", AmountPay),
+                new KeyValuePair<string, string>("email", Email),
+                new KeyValuePair<string, string>("payment_method", PaymentMethod),
+                new KeyValuePair<string, string>("balance_pendiente", BalancePendiente),
+                new KeyValuePair<string, string>("status_balance", StatusBalance),
+                new KeyValuePair<string, string>("is_renovacion", IsRenovacion),
+                new KeyValuePair<string, string>("is_doble_renovacion", IsDobleRenovacion),
+                new KeyValuePair<string, string>("renovacion_activa", RenovacionActiva),
+                new KeyValuePair<string, string>("issuer_code", IssuerCode)
+            };
+        }
     }
 
     public class PolicyRider

@@ -1,9 +1,5 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
 namespace ObteRio
 {
-	[XamlFilePath("Views/PaymentAchView.xaml")]
 	public partial class PaymentAchView : RalsavoContentPage
 	{
 		public PaymentAchView (PolicyPay pay)

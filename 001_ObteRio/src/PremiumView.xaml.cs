@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObteRio.Components;
 
 namespace ObteRio
 {
@@ -10,6 +9,7 @@ namespace ObteRio
         public PremiumView()
         {
             InitializeComponent();
+            BindingContext = new PremiumViewModel(this, (Policy)SessionService.Instance.Content["policy"]);
         }
 
         private void InitializeComponent()

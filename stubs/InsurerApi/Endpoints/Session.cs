@@ -123,9 +123,6 @@ namespace InsurerApi.Endpoints
         [Endpoint("eobs")]
         static object Eobs(Call call) => Store.Of("eobs", call.PolicyNumber) ?? new JsonArray();
 
-        [Endpoint("information_renewal")]
-        static object InformationRenewal(Call call) => Store.Of("renewals", call.PolicyNumber) ?? new JsonObject();
-
         /// <summary>The address under which the API serves documents and pages.</summary>
         [Endpoint("api_url")]
         static object ApiUrl(Call call) => call.BaseUrl + "api";
