@@ -132,9 +132,8 @@ namespace ObteRio
             Color color = Color.White;
             bool IsBuackbutonHabilitado = false;
             int pagination = 0;
-            // Membership test only, and the list has no 80. A total of 80 therefore takes the else
-            // branch and gets one extra page button.
-            List<int> TotalPaymentList = new List<int>{10, 20, 30, 40, 50, 60, 70, 90, 100}; //Esto se utilizara logica de paginacion
+            // Membership test only: a total that is a multiple of ten fills its last page exactly.
+            List<int> TotalPaymentList = new List<int>{10, 20, 30, 40, 50, 60, 70, 80, 90, 100}; //Esto se utilizara logica de paginacion
             // New lists are built on every call, so views bound to PaymentHistoryStacks pick up
             // fresh children only after the PropertyChanged raised at the end.
             PolicyHistoricPaymentList = new List<PolicyHistoricPayment>();//Creamos la lista
