@@ -84,9 +84,9 @@ namespace ObteRio.Tests
 
             _app.Tap("001-001-0003107");
             _app.Answer(T("accept"));
-            string file = Path.Combine(_app.Phone.WorkFolder, "shared", "001-001-0003107.pdf");
-            Assert.StartsWith("%PDF", File.ReadAllText(file));
-            Assert.Contains("Invoice 001-001-0003107", File.ReadAllText(file));
+            string pdf = _app.Shared("001-001-0003107.pdf");
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("Invoice 001-001-0003107", pdf);
         }
 
         [Fact]
@@ -285,7 +285,7 @@ namespace ObteRio.Tests
 
             _app.Tap(T("transfer_application_acceptance"));
             _app.Answer(T("accept"));
-            Assert.True(File.Exists(Path.Combine(_app.Phone.WorkFolder, "shared", "Transfer application acceptance.pdf")));
+            Assert.Contains("Document: aceptacion_solicitud_transferencia", _app.Shared("Transfer application acceptance.pdf"));
 
             Assert.Contains("(disabled)", _app.Phone.Screen.Split('\n').Single(line => line.Contains(T("button_transfer_vgii"))));
             _app.Tap("[ ]");
