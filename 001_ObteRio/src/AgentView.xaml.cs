@@ -14,5 +14,21 @@ namespace ObteRio
 			// bindings.
 			BindingContext = new AgentViewModel ();
 		}
+
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+
+			// Pushed on appear and popped on disappear so the module name stays paired while this
+			// page is visible.
+			AppConfig.PushModule("Agent_view");
+		}
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+
+			AppConfig.PopModule("Agent_view");
+		}
 	}
 }

@@ -144,11 +144,11 @@ namespace ObteRio
         }
         async Task Acumulado()
         {
-            await PageService.PushAsync(new DeductibleView());
+            //PENDING await PageService.PushAsync(new DeductibleView());
         }
         async Task EOB()
         {
-            await PageService.PushAsync(new EobView());
+            //PENDING await PageService.PushAsync(new EobView());
         }
         async Task DetallesRelamos()
         {

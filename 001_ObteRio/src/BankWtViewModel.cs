@@ -23,6 +23,7 @@ namespace ObteRio
 
         public List<string> AccountTypeItems { get; set; }
         public string SelectedAccuntType { get; set; }
+        public string SelectOption => _._("select_option");
 
         /// <summary>
         /// Requires Session.Content to hold a Policy under "policy". Any other type makes the cast

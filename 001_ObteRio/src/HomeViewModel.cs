@@ -47,6 +47,9 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
             menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_my_claim_title", "dashboard_my_claim", "heading__reclamaciones.png", () => PageService.PushAsync(new ClaimView())));
+            menu.Add(Entry("dashboard_my_agent_title", "dashboard_my_agent", "heading__agente.png", () => PageService.PushAsync(new AgentView())));
+            menu.Add(Entry("dashboard_contact_title", "dashboard_contact", "heading__ralsavo.png", () => PageService.PushAsync(Policy.Compania == "715" ? (Page)new ContactTravelView() : new ContactView())));
             return menu;
         }
 

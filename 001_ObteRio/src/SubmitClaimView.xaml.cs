@@ -4,8 +4,23 @@ using Xamarin.Forms.Xaml;
 
 namespace ObteRio
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubmitClaimView : RalsavoContentPage
     {
+        private ILanguageService LanguageService { get; set; }
+
+        public SubmitClaimView()
+        {
+            InitializeComponent();
+
+            LanguageService = ObteRio.LanguageService.Instance;
+
+            // Sets the back-button label shown on pages pushed from here, such as the bank details.
+            NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
+
+            BindingContext = new SubmitClaimViewModel(this);
+        }
+
         /// <summary>
         /// Binding paths are plain strings, so renamed view model members fail silently. The
         /// attachment loop needs File1–File5 and SelectFile1Command–SelectFile5Command to exist.

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using System.Xml.Serialization;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Linq;
-using Rg.Plugins.Popup.Pages;
 
 namespace ObteRio
 {
@@ -118,6 +115,51 @@ namespace ObteRio
         public ContentPage Page { get; private set; }
 
         private bool canDownload = true;
+
+        /// <summary>
+        /// Fills the form from the session's policy; company 715 (travel) gets the travel fields,
+        /// the others the agent, description and currency.
+        /// </summary>
+        public SubmitClaimViewModel(ContentPage page)
+        {
+            ImBeautiful = Session.ImBeautiful;
+            Page = page;
+            SendCommand = new Command(async () => await Send());
+            SelectFile1Command = new Command(async () => await SelectFile(1));
+            SelectFile2Command = new Command(async () => await SelectFile(2));
+            SelectFile3Command = new Command(async () => await SelectFile(3));
+            SelectFile4Command = new Command(async () => await SelectFile(4));
+            SelectFile5Command = new Command(async () => await SelectFile(5));
+            BankInfoCommand = new Command(async () => await BankInfoView());
+            File1 = new RalsavoFile();
+            File2 = new RalsavoFile();
+            File3 = new RalsavoFile();
+            File4 = new RalsavoFile();
+            File5 = new RalsavoFile();
+
+            Policy = (Policy)Session.Content["policy"];
+            PolicyNumber = Policy.PolicyNumber;
+            HolderName = Policy.ClientName;
+            AgentName = Policy.AgentName;
+            AgencyName = Policy.AgencyName;
+            Members = Policy.Members();
+            MemberSelected = Members.FirstOrDefault();
+
+            Currency_ = Session.Content["currencies"] as Currency[] ?? new Currency[0];
+            Currencies = Currency_.Select(currency => new StandarObjectList { ObjectId = currency.Id, ObjectName = currency.Name }).ToList();
+
+            ReasonClaim = new List<string>();
+            ReasonClaim2 = new List<StandarObjectList>();
+            for (int reason = 1; reason <= 6; reason++)
+            {
+                ReasonClaim.Add(_._("reason_claim_" + reason));
+                ReasonClaim2.Add(new StandarObjectList { ObjectId = reason.ToString(), ObjectName = _._("reason_claim_" + reason) });
+            }
+
+            IsVisibleBnd_1 = Policy.Compania == "715";
+            IsVisibleBnd_2 = !IsVisibleBnd_1;
+            IsVisibleCurrency = !IsVisibleBnd_1;
+        }
 
         #region Commands
         private async Task BankInfoView()
