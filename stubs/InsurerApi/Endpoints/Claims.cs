@@ -29,7 +29,7 @@ namespace InsurerApi.Endpoints
             DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date) ? date.Date : null;
 
         [Endpoint("claims_detail")]
-        static object ClaimsDetail(Call call) => new JsonArray(Search(call).Select(claim => (JsonNode)claim).ToArray());
+        static object ClaimsDetail(Call call) => new JsonArray(Search(call).Select(claim => claim.DeepClone()).ToArray());
 
         /// <summary>The claims the search would list, as a spreadsheet.</summary>
         [Endpoint("api/document_claims_excel_app")]
