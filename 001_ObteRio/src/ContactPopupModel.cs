@@ -17,7 +17,9 @@ namespace ObteRio
         private PopupPage _popup;
 
         public string Comment { get { return _comment; } set { _comment = value; CheckCanComment(); } }
-        public bool CanComment { get { return _canComment; } private set { SetValue(ref _canComment, value); } }
+        // Raised on every check, also when unchanged: the accept button's command enables it once its
+        // bindings are applied, and the check on appearing disables it again.
+        public bool CanComment { get { return _canComment; } private set { _canComment = value; OnPropertyChanged(nameof(CanComment)); } }
         public bool IsRunning { get { return _isRunning; } private set { SetValue(ref _isRunning, value); } }
 
         public ICommand CommentCommand { get; private set; }
