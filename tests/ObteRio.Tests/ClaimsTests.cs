@@ -1,8 +1,6 @@
 using System.IO.Compression;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using InsurerApi;
-using StandIn;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -42,24 +40,6 @@ namespace ObteRio.Tests
             File.WriteAllBytes(path, new byte[size]);
             _app.Phone.FilePick = _ => Task.FromResult<FileResult>(new FileResult(path));
             return path;
-        }
-
-        /// <summary>What the phone did (URLs opened) while the command ran.</summary>
-        string Noted(string command)
-        {
-            FieldInfo output = typeof(Phone).GetField("_out", BindingFlags.NonPublic | BindingFlags.Instance);
-            object screenOutput = output.GetValue(_app.Phone);
-            var noted = new StringWriter();
-            output.SetValue(_app.Phone, noted);
-            try
-            {
-                _app.Run(command);
-            }
-            finally
-            {
-                output.SetValue(_app.Phone, screenOutput);
-            }
-            return noted.ToString();
         }
 
         string OpenClaims(string policy = "1000001", string password = "secret1")
@@ -292,8 +272,10 @@ namespace ObteRio.Tests
             _app.SignIn();
             _app.Tap(T("dashboard_contact_title"));
             Assert.IsType<ContactView>(_app.Phone.TopPage);
-            Assert.Contains("Opening: mailto:" + T("claims_email"), Noted("tap " + _app.Number(T("claims_email"))));
-            Assert.Contains("Opening: tel:+13055550105", Noted("tap " + _app.Number(T("main_phone_number_one"))));
+            _app.Tap(T("claims_email"));
+            _app.Tap(T("main_phone_number_one"));
+            Assert.Contains("Opening: mailto:" + T("claims_email") + "\n", _app.Output);
+            Assert.Contains("Opening: tel:+13055550105\n", _app.Output);
 
             int mails = Store.Outbox.Count;
             Assert.Contains("--- Popup", _app.Tap(T("suggest_and_comments")));
@@ -315,7 +297,8 @@ namespace ObteRio.Tests
             _app.SignIn("7150001", "travel1");
             string screen = _app.Tap(T("dashboard_contact_title"));
             Assert.IsType<ContactTravelView>(_app.Phone.TopPage);
-            Assert.Contains("Opening: mailto:" + T("travelvip_email"), Noted("tap " + _app.Number(T("travelvip_email"))));
+            _app.Tap(T("travelvip_email"));
+            Assert.Contains("Opening: mailto:" + T("travelvip_email") + "\n", _app.Output);
             Assert.Contains("--- Popup", _app.Tap(T("suggest_and_comments")));
             _app.Run("back");
             Assert.Contains(T("departure_date"), _app.Tap(T("submit_a_claim")));
