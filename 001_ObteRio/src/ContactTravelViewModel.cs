@@ -26,8 +26,8 @@ namespace ObteRio
             Policy = (Policy)Session.Content["policy"];
             IsVisibleUruguay = Policy?.Country == "858";
             CommentCommand = new Command(async () => await Comment());
-            SubmitMedicNotificationCommand = new Command(async () => { /*PENDING await PageService.PushAsync(new MedicalNotificationView());*/ });
-            SubmitPreexistingConditionCommand = new Command(async () => { /*PENDING await PageService.PushAsync(new PreexistingConditionView());*/ });
+            SubmitMedicNotificationCommand = new Command(async () => await PageService.PushAsync(new MedicalNotificationView()));
+            SubmitPreexistingConditionCommand = new Command(async () => await PageService.PushAsync(new PreexistingConditionView()));
             SubmitClaimTravelCommand = new Command(async () => await PageService.PushAsync(new SubmitClaimView()));
         }
 

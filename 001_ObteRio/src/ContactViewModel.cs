@@ -18,7 +18,7 @@ namespace ObteRio
         {
             ImBeautiful = Session.ImBeautiful;
             CommentCommand = new Command(async () => await Comment());
-            CallBackCommand = new Command(async () => { /*PENDING await PageService.PushAsync(new CallBackFuncionalityView());*/ });
+            CallBackCommand = new Command(async () => await PageService.PushAsync(new CallBackFuncionalityView()));
         }
 
         async Task Comment()
