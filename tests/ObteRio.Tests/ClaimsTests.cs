@@ -267,7 +267,7 @@ namespace ObteRio.Tests
         }
 
         [Fact]
-        public void ContactDialsWritesAndSendsAComment()
+        public void ContactDialsWritesSendsACommentAndOpensTheCallback()
         {
             _app.SignIn();
             _app.Tap(T("dashboard_contact_title"));
@@ -289,10 +289,13 @@ namespace ObteRio.Tests
             Assert.Equal(mails + 1, Store.Outbox.Count);
             Assert.Contains("Great service", Store.Outbox.Last());
             Assert.Equal("Great service", (string)Store.Of("comments", "1000001")[0]["comment"]);
+            _app.Answer(T("accept"));
+            _app.Tap(T("submit_a_callback_request"));
+            Assert.IsType<CallBackFuncionalityView>(_app.Phone.TopPage);
         }
 
         [Fact]
-        public void TravelContactOpensTheCommentAndTheTravelClaimForm()
+        public void TravelContactOpensTheCommentTheMedicalNotificationAndTheTravelClaimForm()
         {
             _app.SignIn("7150001", "travel1");
             string screen = _app.Tap(T("dashboard_contact_title"));
@@ -300,6 +303,9 @@ namespace ObteRio.Tests
             _app.Tap(T("travelvip_email"));
             Assert.Contains("Opening: mailto:" + T("travelvip_email") + "\n", _app.Output);
             Assert.Contains("--- Popup", _app.Tap(T("suggest_and_comments")));
+            _app.Run("back");
+            _app.Tap(T("submit_a_medic_notification"));
+            Assert.IsType<MedicalNotificationView>(_app.Phone.TopPage);
             _app.Run("back");
             Assert.Contains(T("departure_date"), _app.Tap(T("submit_a_claim")));
             Assert.IsType<SubmitClaimView>(_app.Phone.TopPage);
