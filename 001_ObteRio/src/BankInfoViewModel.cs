@@ -144,11 +144,11 @@ namespace ObteRio
         }
         async Task Acumulado()
         {
-            //PENDING await PageService.PushAsync(new DeductibleView());
+            await PageService.PushAsync(new DeductibleView());
         }
         async Task EOB()
         {
-            //PENDING await PageService.PushAsync(new EobView());
+            await PageService.PushAsync(new EobView());
         }
         async Task DetallesRelamos()
         {

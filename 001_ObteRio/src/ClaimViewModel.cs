@@ -69,7 +69,7 @@ namespace ObteRio
 
         async Task Acumulado()
         {
-            //PENDING await PageService.PushAsync(new DeductibleView());
+            await PageService.PushAsync(new DeductibleView());
         }
 
         async Task DetallesRelamos()
