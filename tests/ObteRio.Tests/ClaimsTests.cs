@@ -55,13 +55,16 @@ namespace ObteRio.Tests
         }
 
         [Fact]
-        public void OverviewShowsThePolicyAndOpensTheSearchAndTheForm()
+        public void OverviewShowsThePolicyAndOpensTheDeductibleTheSearchAndTheForm()
         {
             string screen = OpenClaims();
             Assert.IsType<ClaimView>(_app.Phone.TopPage);
             Assert.Contains("01/15/2024\n" + T("plan") + "\nGLOBAL HEALTH PREMIER", screen);
             Assert.Contains(T("deducible_in_usa") + "\n$ 1000\n" + T("deducible_out_usa") + "\n$ 500", screen);
 
+            _app.Tap(T("acumulado"));
+            Assert.IsType<DeductibleView>(_app.Phone.TopPage);
+            _app.Run("back");
             _app.Tap(T("detalle_reclamos"));
             Assert.IsType<ClaimDetailView>(_app.Phone.TopPage);
             _app.Run("back");
