@@ -61,6 +61,9 @@ namespace ObteRio
             {
                 menu.Add(Entry("dashboard_renewal_information_title", "dashboard_renewal_information", "heading__policy.png", () => PageService.PushAsync(new RenewalView(renewal))));
             }
+            menu.Add(Entry("dashboard_my_claim_title", "dashboard_my_claim", "heading__reclamaciones.png", () => PageService.PushAsync(new ClaimView())));
+            menu.Add(Entry("dashboard_my_agent_title", "dashboard_my_agent", "heading__agente.png", () => PageService.PushAsync(new AgentView())));
+            menu.Add(Entry("dashboard_contact_title", "dashboard_contact", "heading__ralsavo.png", () => PageService.PushAsync(Policy.Compania == "715" ? (Page)new ContactTravelView() : new ContactView())));
             return menu;
         }
 
