@@ -13,12 +13,14 @@ namespace ObteRio
         public bool ImBeautiful { get; set; }
         public ICommand SubmitExtendCommand { get; private set; }
         public ICommand SubmitMedicNotificationCommand { get; private set; }
+        public ICommand SubmitClaimCommand { get; private set; }
 
         public ExtendViewModel()
         {
             ImBeautiful = Session.ImBeautiful;
             SubmitExtendCommand = new Command(async () => await SubmitExtend());
             SubmitMedicNotificationCommand = new Command(async () => await SubmitMedicNotification());
+            SubmitClaimCommand = new Command(async () => await SubmitClaim());
         }
 
         async Task SubmitExtend()
@@ -29,6 +31,11 @@ namespace ObteRio
         async Task SubmitMedicNotification()
         {
             await PageService.PushAsync(new MedicalNotificationView());
+        }
+
+        async Task SubmitClaim()
+        {
+            await PageService.PushAsync(new SubmitClaimView());
         }
     }
 }

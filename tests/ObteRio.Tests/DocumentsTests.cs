@@ -33,7 +33,10 @@ namespace ObteRio.Tests
             return _app.Tap(T("dashboard_my_documents_title"));
         }
 
-        /// <summary>Opens a page the way the claims pages do (PushAsync on the current navigation).</summary>
+        /// <summary>
+        /// Opens a page the way the claims pages do (PushAsync on the current navigation): no page
+        /// binds the EOB command of the bank information page.
+        /// </summary>
         string Open(Func<Page> page)
         {
             Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(page()));
@@ -176,7 +179,9 @@ namespace ObteRio.Tests
             _app.SignIn();
             Store.Policy("1000001")["exclusion_usa"] = exclusion;
             _app.Restart();
-            Open(() => new DeductibleView());
+            _app.Tap(T("dashboard_my_claim_title"));
+            _app.Tap(T("acumulado"));
+            Assert.IsType<DeductibleView>(_app.Phone.TopPage);
             string screen = _app.Tap(T("label_search"));
             Assert.IsType<DeductiblePopup>(_app.Phone.TopPopup);
             Assert.Contains("$ 350.00", screen);
