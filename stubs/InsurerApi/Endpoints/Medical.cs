@@ -2,9 +2,6 @@
 // export), medical notifications, pre-existing conditions, callback requests, and the
 // telemedicine service's consults ("galbetra/*").
 using System.Globalization;
-using System.IO.Compression;
-using System.Security;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace InsurerApi.Endpoints
@@ -103,41 +100,7 @@ namespace InsurerApi.Endpoints
         {
             var rows = new List<string[]> { SheetColumns };
             rows.AddRange(Search(call).Select(c => SheetColumns.Select(column => (string)c[column] ?? "").ToArray()));
-            return Results.File(Xlsx(rows), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "MedicalCases.xlsx");
-        }
-
-        /// <summary>A minimal workbook: one sheet holding the rows as inline strings.</summary>
-        static byte[] Xlsx(List<string[]> rows)
-        {
-            var sheet = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>");
-            for (int r = 0; r < rows.Count; r++)
-            {
-                sheet.Append("<row r=\"").Append(r + 1).Append("\">");
-                for (int c = 0; c < rows[r].Length; c++)
-                {
-                    sheet.Append("<c r=\"").Append((char)('A' + c)).Append(r + 1).Append("\" t=\"inlineStr\"><is><t>").Append(SecurityElement.Escape(rows[r][c])).Append("</t></is></c>");
-                }
-                sheet.Append("</row>");
-            }
-            sheet.Append("</sheetData></worksheet>");
-            var parts = new Dictionary<string, string>
-            {
-                ["[Content_Types].xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>",
-                ["_rels/.rels"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>",
-                ["xl/workbook.xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"MedicalCases\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>",
-                ["xl/_rels/workbook.xml.rels"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>",
-                ["xl/worksheets/sheet1.xml"] = sheet.ToString()
-            };
-            var file = new MemoryStream();
-            using (var zip = new ZipArchive(file, ZipArchiveMode.Create, true))
-            {
-                foreach (var part in parts)
-                {
-                    using var writer = new StreamWriter(zip.CreateEntry(part.Key).Open(), new UTF8Encoding(false));
-                    writer.Write(part.Value);
-                }
-            }
-            return file.ToArray();
+            return Results.File(Xlsx.Of(rows), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "MedicalCases.xlsx");
         }
 
         // ---------------------------------------------------------------- forms the member sends
