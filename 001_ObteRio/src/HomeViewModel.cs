@@ -54,6 +54,7 @@ namespace ObteRio
             menu.Add(Entry("dashboard_my_plan_title", "dashboard_my_plan", "heading__lista_ok.png", () => PageService.PushAsync(new PlanView())));
             menu.Add(Entry("dashboard_my_documents_title", "dashboard_my_documents", "heading__lista_ok.png", ShowDocuments));
             menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
+            menu.Add(Entry("title_eob", "view_eob_claim", "heading__eob.png", () => PageService.PushAsync(new EobView())));
             if (Policy.Compania == "715") menu.Add(Entry("dashboard_my_extend_title", "dashboard_my_extend", "heading__renovar.png", () => PageService.PushAsync(new ExtendView())));
             menu.Add(Entry("dashboard_my_billing_title", "dashboard_my_billing", "heading__facturacion.png", () => PageService.PushAsync(new BillingView())));
             menu.Add(Entry("dashboard_my_premium_title", "dashboard_my_premium", "heading__prima.png", () => PageService.PushAsync(new PremiumView())));

@@ -33,16 +33,6 @@ namespace ObteRio.Tests
             return _app.Tap(T("dashboard_my_documents_title"));
         }
 
-        /// <summary>
-        /// Opens a page the way the claims pages do (PushAsync on the current navigation): no page
-        /// binds the EOB command of the bank information page.
-        /// </summary>
-        string Open(Func<Page> page)
-        {
-            Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(page()));
-            return _app.Run("");
-        }
-
         [Fact]
         public void PlanDocumentAsksThenIsDownloadedAndShared()
         {
@@ -163,7 +153,8 @@ namespace ObteRio.Tests
         public void EobsListTheClaimsAndShareTheEob()
         {
             _app.SignIn();
-            string screen = Open(() => new EobView());
+            string screen = _app.Tap(T("title_eob"));
+            Assert.IsType<EobView>(_app.Phone.TopPage);
             Assert.Contains("R-2026-0101", screen);
             Assert.Contains("Direct payment", screen);
             _app.Tap("search.png");

@@ -158,8 +158,8 @@ namespace ObteRio.Tests
         }
 
         /// <summary>
-        /// Opens a page as the contact pages' buttons do (those pages and buttons belong to the
-        /// claims area), on the phone's UI thread.
+        /// Opens a page as a contact page's button does; the travel contact page's pre-existing
+        /// condition button is hidden in its XAML.
         /// </summary>
         string OpenFromContact(Func<Xamarin.Forms.Page> page)
         {
@@ -171,7 +171,9 @@ namespace ObteRio.Tests
         public void CallbackRequestSendsTheReasonAndTheCallDate()
         {
             _app.SignIn();
-            string screen = OpenFromContact(() => new CallBackFuncionalityView());
+            _app.Tap(T("dashboard_contact_title"));
+            string screen = _app.Tap(T("submit_a_callback_request"));
+            Assert.IsType<CallBackFuncionalityView>(_app.Phone.TopPage);
             Assert.Contains("Laura Medina", screen);
             _app.Pick(T("patient"), "Lucia Andrade");
             _app.Pick(T("callback_reason"), T("claims"));
@@ -180,7 +182,7 @@ namespace ObteRio.Tests
             _app.Tap(T("send"));
             Assert.Equal(T("success_message"), _app.Phone.PendingAlert.Message);
             _app.Answer(T("accept"));
-            Assert.IsType<HomeView>(_app.Phone.TopPage);
+            Assert.IsType<ContactView>(_app.Phone.TopPage);
             var sent = Store.Section("callback_requests")["1000001"][0];
             Assert.Equal("Lucia Andrade", (string)sent["patient"]);
             Assert.Equal(T("claims"), (string)sent["callback_reason"]);
