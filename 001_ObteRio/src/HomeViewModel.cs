@@ -45,26 +45,26 @@ namespace ObteRio
                 return menu;
             }
             menu.Add(Entry("dashboard_my_policy_title", "dashboard_my_policy", "heading__policy.png", ShowPolicyTab));
-            menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
-            menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
-            menu.Add(Entry("dashboard_provider_search_title", "dashboard_provider_search", "heading__provider_search.png", () => PageService.PushAsync(new ProviderSearchView((ProviderSearch)Session.Content["searchProvider"]))));
-            menu.Add(Entry("dashboard_network_provider_search_title", "dashboard_network_provider_search", "heading__provider_search.png", async () => await PageService.PushAsync(new NetworkProviderSearchView(await WebService.ProviderSearchNetwork(Session.Content["jwt"] as string, LanguageService.Current)))));
-            menu.Add(Entry("dashboard_my_medical_cases_title", "dashboard_my_medical_cases", "heading__medical_cases.png", OpenMedicalCases));
-            menu.Add(Entry("telemedicine", "view_consults", "heading__telemedicine.png", OpenAppointments));
             menu.Add(Entry("dashboard_my_plan_title", "dashboard_my_plan", "heading__lista_ok.png", () => PageService.PushAsync(new PlanView())));
             menu.Add(Entry("dashboard_my_documents_title", "dashboard_my_documents", "heading__lista_ok.png", ShowDocuments));
-            menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
             menu.Add(Entry("title_eob", "view_eob_claim", "heading__eob.png", () => PageService.PushAsync(new EobView())));
+            menu.Add(Entry("dashboard_identify_inside_usa_title", "dashboard_identify_inside_usa", "heading__identifyusa.png", () => PageService.PushAsync(new IdentifyUsaView())));
             if (Policy.Compania == "715") menu.Add(Entry("dashboard_my_extend_title", "dashboard_my_extend", "heading__renovar.png", () => PageService.PushAsync(new ExtendView())));
+            menu.Add(Entry("dashboard_my_claim_title", "dashboard_my_claim", "heading__reclamaciones.png", () => PageService.PushAsync(new ClaimView())));
             menu.Add(Entry("dashboard_my_billing_title", "dashboard_my_billing", "heading__facturacion.png", () => PageService.PushAsync(new BillingView())));
             menu.Add(Entry("dashboard_my_premium_title", "dashboard_my_premium", "heading__prima.png", () => PageService.PushAsync(new PremiumView())));
             if (Session.Content["pre_renovaciones"] is PreRenewal renewal && renewal.RenewalInformationViewVisible)
             {
                 menu.Add(Entry("dashboard_renewal_information_title", "dashboard_renewal_information", "heading__policy.png", () => PageService.PushAsync(new RenewalView(renewal))));
             }
-            menu.Add(Entry("dashboard_my_claim_title", "dashboard_my_claim", "heading__reclamaciones.png", () => PageService.PushAsync(new ClaimView())));
+            menu.Add(Entry("dashboard_provider_search_title", "dashboard_provider_search", "heading__provider_search.png", () => PageService.PushAsync(new ProviderSearchView((ProviderSearch)Session.Content["searchProvider"]))));
+            menu.Add(Entry("dashboard_network_provider_search_title", "dashboard_network_provider_search", "heading__provider_search.png", OpenNetworkProviders));
+            menu.Add(Entry("dashboard_pharmacy_locator_title", "dashboard_pharmacy_locator", "heading__pharmacy.png", () => PageService.PushAsync(new UnderConstructionView())));
+            menu.Add(Entry("dashboard_my_medical_cases_title", "dashboard_my_medical_cases", "heading__medical_cases.png", OpenMedicalCases));
+            menu.Add(Entry("telemedicine", "view_consults", "heading__telemedicine.png", OpenAppointments));
             menu.Add(Entry("dashboard_my_agent_title", "dashboard_my_agent", "heading__agente.png", () => PageService.PushAsync(new AgentView())));
             menu.Add(Entry("dashboard_contact_title", "dashboard_contact", "heading__ralsavo.png", () => PageService.PushAsync(Policy.Compania == "715" ? (Page)new ContactTravelView() : new ContactView())));
+            menu.Add(Entry("dashboard_my_profile_title", "dashboard_my_profile", "heading__perfil.png", () => PageService.PushAsync(new ProfileView())));
             return menu;
         }
 
@@ -75,6 +75,22 @@ namespace ObteRio
         {
             _tabbedPage.CurrentPage = _tabbedPage.Children[2];
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The network search offers the network's own countries, types and specialties.
+        /// </summary>
+        private async Task OpenNetworkProviders()
+        {
+            try
+            {
+                ProviderSearch networkSearch = await WebService.ProviderSearchNetwork(Session.Content["jwt"] as string, LanguageService.Current);
+                await PageService.PushAsync(new NetworkProviderSearchView(networkSearch));
+            }
+            catch (WebserviceException ex)
+            {
+                await PageService.DisplayAlert(_._("error_ocurred"), ex.Message, _._("accept"), null);
+            }
         }
 
         /// <summary>
