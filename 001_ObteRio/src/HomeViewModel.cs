@@ -12,7 +12,6 @@ namespace ObteRio
     public class HomeViewModel : BaseViewModel
     {
         private TabbedPage _tabbedPage;
-        private HomeView _homeView;
 
         public bool ImBeautiful { get; set; }
         public Policy Policy { get; private set; }
@@ -21,7 +20,6 @@ namespace ObteRio
         public HomeViewModel(TabbedPage tabs, HomeView homeView)
         {
             _tabbedPage = tabs;
-            _homeView = homeView;
             ImBeautiful = Session.ImBeautiful;
             Policy = (Policy)Session.Content["policy"];
             MenuItems = Menu();

@@ -7,13 +7,6 @@ namespace ObteRio
     /// </summary>
     public class PolicyViewModel : BaseViewModel
     {
-        public Policy Policy { get; private set; }
-
-        public PolicyViewModel()
-        {
-            Policy = (Policy)Session.Content["policy"];
-        }
-
         /// <summary>
         /// The policy page under the session's API address, for the member's token and language.
         /// </summary>
