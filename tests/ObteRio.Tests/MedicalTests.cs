@@ -157,16 +157,6 @@ namespace ObteRio.Tests
             Assert.IsType<MedicalNotificationView>(_app.Phone.TopPage);
         }
 
-        /// <summary>
-        /// Opens a page as a contact page's button does; the travel contact page's pre-existing
-        /// condition button is hidden in its XAML.
-        /// </summary>
-        string OpenFromContact(Func<Xamarin.Forms.Page> page)
-        {
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(page()));
-            return _app.Run("");
-        }
-
         [Fact]
         public void CallbackRequestSendsTheReasonAndTheCallDate()
         {
@@ -195,7 +185,9 @@ namespace ObteRio.Tests
             string scan = Path.Combine(_app.WorkFolder, "scan.jpg");
             File.WriteAllBytes(scan, new byte[300]);
             _app.SignIn("7150001", "travel1");
-            OpenFromContact(() => new PreexistingConditionView());
+            _app.Tap(T("dashboard_contact_title"));
+            _app.Tap(T("submit_a_preexisting_condition"));
+            Assert.IsType<PreexistingConditionView>(_app.Phone.TopPage);
             _app.Pick(T("patient"), "Pedro Rivas");
             _app.Phone.FilePick = _ => Task.FromResult(new FileResult(scan));
             try
@@ -209,6 +201,7 @@ namespace ObteRio.Tests
             _app.Tap(T("send"));
             Assert.Equal(T("success"), _app.Phone.PendingAlert.Title);
             _app.Answer(T("accept"));
+            Assert.IsType<ContactTravelView>(_app.Phone.TopPage);
             var sent = Store.Section("preexisting_conditions")["7150001"][0];
             Assert.Equal("Pedro Rivas", (string)sent["patient"]);
             Assert.Equal("Ana Rivas", (string)sent["policy_owner"]);
