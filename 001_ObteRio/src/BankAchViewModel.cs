@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace ObteRio
@@ -55,31 +53,17 @@ namespace ObteRio
         /// </summary>
         private async Task SelectFile()
         {
-            var pickResult = await FilePicker.PickAsync(new PickOptions
-            {
-                FileTypes = new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
-                {
-                    { DevicePlatform.iOS, new[] { "com.adobe.pdf", "public.image" } },
-                    { DevicePlatform.Android, new[] { "application/pdf", "image/jpeg", "image/png", "image/jpg" } }
-                }),
-                PickerTitle = "Pick a file"
-            });
-            if (pickResult == null)
+            var picked = await RalsavoFile.Pick();
+            if (picked == null)
             {
                 return;
             }
-            using (var stream = await pickResult.OpenReadAsync())
-            using (var memoryStream = new MemoryStream())
+            if (picked.DataArray.Length > 3 * 1024 * 1024)
             {
-                if (stream.Length > 3 * 1024 * 1024)
-                {
-                    await PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
-                    return;
-                }
-                stream.CopyTo(memoryStream);
-                File1.FileName = pickResult.FileName;
-                File1.DataArray = memoryStream.ToArray();
+                await PageService.DisplayAlert(_._("error_ocurred"), _._("error_size_file"), _._("accept"));
+                return;
             }
+            File1 = picked;
             OnPropertyChanged(nameof(File1));
         }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace ObteRio
@@ -70,24 +68,8 @@ namespace ObteRio
         /// </summary>
         private async Task SelectFile()
         {
-            var fileTypes = new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
-            {
-                { DevicePlatform.iOS, new[] { "com.adobe.pdf", "public.image" } },
-                { DevicePlatform.Android, new[] { "application/pdf", "image/jpeg", "image/png", "image/jpg" } },
-            });
-
-            var result = await FilePicker.PickAsync(new PickOptions { FileTypes = fileTypes, PickerTitle = "Pick a file" });
-            if (result != null)
-            {
-                this.File.FileName = result.FileName;
-                using (var stream = await result.OpenReadAsync())
-                using (var ms = new MemoryStream())
-                {
-                    stream.CopyTo(ms);
-                    this.File.DataArray = ms.ToArray();
-                }
-                this.OnPropertyChanged("File");
-            }
+            this.File = await RalsavoFile.Pick() ?? this.File;
+            this.OnPropertyChanged("File");
         }
 
         /// <summary>

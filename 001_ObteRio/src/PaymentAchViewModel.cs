@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace ObteRio
@@ -54,23 +52,8 @@ namespace ObteRio
         /// </summary>
         private async Task SelectFile()
         {
-            var customFileType = new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
-            {
-                { DevicePlatform.iOS, new[] { "com.adobe.pdf", "public.image" } },
-                { DevicePlatform.Android, new[] { "application/pdf", "image/jpeg", "image/png", "image/jpg" } }
-            });
-            FileResult fileResult = await FilePicker.PickAsync(new PickOptions { FileTypes = customFileType, PickerTitle = "Pick a file" });
-            if (fileResult != null)
-            {
-                File1.FileName = fileResult.FileName;
-                using (Stream stream = await fileResult.OpenReadAsync())
-                using (var memoryStream = new MemoryStream())
-                {
-                    stream.CopyTo(memoryStream);
-                    File1.DataArray = memoryStream.ToArray();
-                }
-                OnPropertyChanged(nameof(File1));
-            }
+            File1 = await RalsavoFile.Pick() ?? File1;
+            OnPropertyChanged(nameof(File1));
         }
 
         private async Task SaveBtn()
