@@ -62,7 +62,7 @@ namespace ObteRio
 
 		public object Resource(string resource)
 		{
-			// The lookup uses the page PageService reports as current.
+			// The lookup reads the resources of the application that PageService reports as current.
 			Application actual = PageService.Current();
 			return actual.Resources[resource];
 		}

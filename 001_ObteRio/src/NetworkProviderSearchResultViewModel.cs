@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -188,6 +189,7 @@ namespace ObteRio
                 // null Id is skipped as well.
                 if (!ids.Contains(providers.Id))
                 {
+                    List<SimpleObjectNetwork> simpleObjectList = new List<SimpleObjectNetwork>();
                     String city = providers.City;
                     String country = providers.Country;
                     // Address is reset for each provider, so after line 206 it holds only this
@@ -591,6 +593,12 @@ namespace ObteRio
 
                     StackLayout stacklayoutContent = staylayout;
 
+                    ListView list = new ListView
+                    {
+                        ItemsSource = simpleObjectList,
+                        ItemTemplate = new DataTemplate(typeof(ListDataViewCellNetwork))
+                    };
+
                     // The header shows the provider name, and its body is the detail stack built
                     // above.
                     AccordionSource source = new AccordionSource()
@@ -612,12 +620,12 @@ namespace ObteRio
 
         /// <summary>
         /// Opens a Google Maps query for the coordinates. For example, "40.4168" and "-3.7038" give
-        /// q=40.4168,-3.7038. double.Parse and the string concatenation both use the current
-        /// culture, and a string that cannot be parsed throws before any URI is opened.
+        /// q=40.4168,-3.7038 whatever the device's culture, and a string that cannot be parsed
+        /// throws before any URI is opened.
         /// </summary>
         private async Task MapsProvider(String latitude, String longitude)
         {
-            Device.OpenUri(new Uri("https://maps.google.com/maps?q=" + double.Parse(latitude) + "," + double.Parse(longitude)));
+            Device.OpenUri(new Uri("https://maps.google.com/maps?q=" + double.Parse(latitude, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "," + double.Parse(longitude, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
         }
 
         /// <summary>
@@ -627,6 +635,14 @@ namespace ObteRio
         private async Task EmailsProvider(ProviderNetworkData providerData)
         {
             await PageService.PushPopupAsync(new SendProviderNetworkMailView(providerData), true);
+        }
+
+        public class SimpleObjectNetwork : BillingViewModel.SimpleObject
+        {
+        }
+
+        public class ListDataViewCellNetwork : BillingViewModel.ListDataViewCell
+        {
         }
     }
 }

@@ -4,6 +4,7 @@
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http.Features;
 
 namespace InsurerApi
 {
@@ -43,6 +44,9 @@ namespace InsurerApi
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
+            // Room for five attachments of 3 MB each, base64- and form-encoded.
+            builder.Services.Configure<FormOptions>(options => options.ValueLengthLimit = 8 * 1024 * 1024);
+            builder.WebHost.ConfigureKestrel(options => options.Limits.MaxRequestBodySize = 64 * 1024 * 1024);
             var app = builder.Build();
             foreach (MethodInfo method in typeof(Server).Assembly.GetTypes().SelectMany(type => type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
             {

@@ -278,7 +278,7 @@ namespace ObteRio.Tests
             _app.Tap(T("claims_email"));
             _app.Tap(T("main_phone_number_one"));
             Assert.Contains("Opening: mailto:" + T("claims_email") + "\n", _app.Output);
-            Assert.Contains("Opening: tel:+13055550105\n", _app.Output);
+            Assert.Contains("Opening: tel:" + T("main_phone_number_one").Replace(" ", "") + "\n", _app.Output);
 
             int mails = Store.Outbox.Count;
             Assert.Contains("--- Popup", _app.Tap(T("suggest_and_comments")));

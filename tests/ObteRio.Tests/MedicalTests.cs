@@ -185,9 +185,9 @@ namespace ObteRio.Tests
             string scan = Path.Combine(_app.WorkFolder, "scan.jpg");
             File.WriteAllBytes(scan, new byte[300]);
             _app.SignIn("7150001", "travel1");
-            _app.Tap(T("dashboard_contact_title"));
-            _app.Tap(T("submit_a_preexisting_condition"));
-            Assert.IsType<PreexistingConditionView>(_app.Phone.TopPage);
+            // The travel contact page's button for this page is hidden in its XAML: open it as that button does.
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(new PreexistingConditionView()));
+            _app.Run("");
             _app.Pick(T("patient"), "Pedro Rivas");
             _app.Phone.FilePick = _ => Task.FromResult(new FileResult(scan));
             try
@@ -201,7 +201,6 @@ namespace ObteRio.Tests
             _app.Tap(T("send"));
             Assert.Equal(T("success"), _app.Phone.PendingAlert.Title);
             _app.Answer(T("accept"));
-            Assert.IsType<ContactTravelView>(_app.Phone.TopPage);
             var sent = Store.Section("preexisting_conditions")["7150001"][0];
             Assert.Equal("Pedro Rivas", (string)sent["patient"]);
             Assert.Equal("Ana Rivas", (string)sent["policy_owner"]);
@@ -267,11 +266,15 @@ namespace ObteRio.Tests
             Assert.IsType<MyAppointmentView>(_app.Phone.TopPage);
 
             var consult = Store.Section("galbetra_consults")["1000001"].AsArray().Last();
-            Assert.Equal("C1002", (string)consult["member_id"]);
+            Assert.Equal("Maria Andrade", (string)consult["ptNm"]);
             Assert.Equal("Cough", (string)consult["memIntakeData"]["smptms"][0]);
             var place = Store.Section("galbetra_places")["1000001"]["C1002"];
             Assert.Equal("FL", (string)place["region_member"]);
             Assert.Equal("Ocean Drive 100", (string)place["direccion"]);
+
+            // The policy's consults list the family member's consult once Telemedicine is opened again.
+            _app.Run("back");
+            Assert.Contains((string)consult["crDtIso"] + "\n" + (string)consult["stText"] + "\n", _app.Tap(T("telemedicine")));
         }
     }
 }

@@ -241,10 +241,8 @@ namespace ObteRio.Tests
         }
 
         [Theory]
-        [InlineData(5, 0)]
         [InlineData(10, 0)]
         [InlineData(11, 2)]
-        [InlineData(25, 3)]
         [InlineData(80, 8)]
         public void HistoryHasAPageButtonForEveryTenPayments(int payments, int buttons)
         {

@@ -254,7 +254,7 @@ namespace InsurerApi.Endpoints
             var now = DateTimeOffset.UtcNow;
             Store.Add("galbetra_consults", call.PolicyNumber, new JsonObject
             {
-                ["crId"] = id, ["member_id"] = member, ["crDt"] = now.ToUnixTimeSeconds(), ["timezone"] = "UTC", ["crDtIso"] = now.ToString("yyyy-MM-dd HH:mm"),
+                ["crId"] = id, ["member_id"] = MemberReference(call).ToString(), ["crDt"] = now.ToUnixTimeSeconds(), ["timezone"] = "UTC", ["crDtIso"] = now.ToString("yyyy-MM-dd HH:mm"),
                 ["st"] = 0, ["stText"] = "Requested", ["prfn"] = "", ["prln"] = "", ["hsRj"] = 0, ["prblm"] = call["prblm"], ["gndr"] = call["gndr"],
                 ["vwr"] = "", ["vwrId1"] = 0, ["vwrId2"] = 0, ["advdprf"] = call["advdprf"], ["ptNm"] = patient["client_name"]?.ToString(),
                 ["memIntakeData"] = new JsonObject
