@@ -175,6 +175,8 @@ namespace ObteRio
             }
             catch (WebserviceException e)
             {
+                // No bank information, so the tap that searched opens no form.
+                BankInformation = null;
                 // Unset loading
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);

@@ -79,7 +79,7 @@ namespace ObteRio
                     // receives a PDF named after the invoice.
                     _shareable.OpenShareIntent(streamFile, billing.ComprobanteNum + ".pdf", "application/pdf");
                 }
-                catch (WebserviceException ex)
+                catch (Exception ex)
                 {
                     await this.PageService.DisplayAlert(
                         _._("error_ocurred"),
@@ -93,8 +93,8 @@ namespace ObteRio
         }
 
         /// <summary>
-        /// An async void event handler; faults from the download that are not a WebserviceException
-        /// are not caught here.
+        /// An async void event handler; ShowDocumentBilling shows any fault of the download or
+        /// share as an alert.
         /// </summary>
         private async void OnListItemClicked(object o, ItemTappedEventArgs e)
         {

@@ -37,10 +37,6 @@ namespace ObteRio
             // at index 3 and language change at index 1.
             if (CurrentPage == ChildrenList[3])
             {
-                // The flag is cleared in session and stored options before Logout runs.
-                SessionService.Instance.ImBeautiful = false;
-                OptionsProperties.Instance.Update("imbeautiful", false);
-
                 _dashboardViewModel.Logout();
             }
             else if (CurrentPage == ChildrenList[1])

@@ -106,6 +106,9 @@ namespace ObteRio
 
             if (aceptar)
             {
+                // The flag is cleared in session and stored options only once the user confirms.
+                SessionService.Instance.ImBeautiful = false;
+                OptionsProperties.Instance.Update("imbeautiful", false);
                 // Blanking the stored token and saving before showing the login page means the
                 // next launch also starts signed out.
                 Options.Update("jwt", "");

@@ -70,9 +70,8 @@ namespace ObteRio
                         mainDocumentsStack.Children.Add(claimTypeStack);
                         mainDocumentsStack.Children.Add(downloadEobStack);
 
-                        // Every claim block, the last one included, gets the separator line below
-                        // it, since PolicyEobs.Length is never zero inside this branch.
-                        if (jumpLine != eobs || PolicyEobs.Length != 0)
+                        // Every claim block but the last gets the separator line below it.
+                        if (jumpLine != eobs && PolicyEobs.Length != 0)
                         {
                             mainDocumentsStack.Children.Add(lineSeparator);
                         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -110,14 +111,14 @@ namespace ObteRio
 			this.HasRejections = galbetraConsultDetail.HasRejection.ToString();
 
 
-			this.ConsultReason = galbetraConsultDetail.MemIntakeData.ConsultReason;
-			// Only the first symptom is shown; an empty Symptoms list throws here, so the
-			// constructor needs at least one entry.
-			this.Symptoms = galbetraConsultDetail.MemIntakeData.Symptoms[0];
-			this.KnownAllergies = galbetraConsultDetail.MemIntakeData.KnownAllergies;
-			this.MedicalHistory = galbetraConsultDetail.MemIntakeData.MedicalHistory;
-			this.CurrentRx = galbetraConsultDetail.MemIntakeData.CurrentRx;
-			this.FamilyHistory = galbetraConsultDetail.MemIntakeData.FamilyHistory;
+			// A consult without intake data leaves these fields empty.
+			this.ConsultReason = galbetraConsultDetail.MemIntakeData?.ConsultReason;
+			// Only the first symptom is shown; with no symptoms the field stays empty.
+			this.Symptoms = galbetraConsultDetail.MemIntakeData?.Symptoms?.FirstOrDefault();
+			this.KnownAllergies = galbetraConsultDetail.MemIntakeData?.KnownAllergies;
+			this.MedicalHistory = galbetraConsultDetail.MemIntakeData?.MedicalHistory;
+			this.CurrentRx = galbetraConsultDetail.MemIntakeData?.CurrentRx;
+			this.FamilyHistory = galbetraConsultDetail.MemIntakeData?.FamilyHistory;
 
 			this.ConsultDate = galbetraConsultDetail.ConsultDateFormat;
 			this.Status = galbetraConsultDetail.StatusText;
@@ -135,7 +136,7 @@ namespace ObteRio
 
 			// The link and the fallback label are mutually exclusive: exactly one of them is
 			// visible.
-			if (this.VirtualRoomLink != "")
+			if (!string.IsNullOrEmpty(this.VirtualRoomLink))
 			{
 				this.isVisibleLink = true; this.isVisiblelabel = false;
 

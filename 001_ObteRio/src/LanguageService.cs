@@ -172,7 +172,7 @@ namespace ObteRio
 			if (Available.ContainsKey(Language))
 			{
 				Current = Language;
-				return result;
+				return true;
 			}
 			else // if not, uses default language
 			{

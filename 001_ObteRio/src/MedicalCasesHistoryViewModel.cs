@@ -155,12 +155,12 @@ namespace ObteRio
 
                     // Any exception from the eligibility checks is swallowed and only leaves out
                     // the download row; the card is still added. A null NoteType, PaisServicio or
-                    // Red throws here and so hides the button without an error.
+                    // Red matches no value below.
                     try
                     {
                         // The download row is shown only for note types "1", "3" or "12". The
                         // checks are ordinal string compares, so "01" does not match.
-                        if (medicalcasedata.NoteType.Equals("1") || medicalcasedata.NoteType.Equals("3") || medicalcasedata.NoteType.Equals("12"))
+                        if (medicalcasedata.NoteType == "1" || medicalcasedata.NoteType == "3" || medicalcasedata.NoteType == "12")
                         {
                             // Beyond the note type, a case needs a Latin American country flag and
                             // a letter type other than "0". After that, one of three country and
@@ -169,11 +169,11 @@ namespace ObteRio
                             {
                                 // Each of the three branches adds the same shared row. Because
                                 // they are exclusive, sViewDP is added at most once per card.
-                                if (medicalcasedata.PaisServicio.Equals("76") && medicalcasedata.PaisPoliza.Equals("600") && medicalcasedata.Red.Equals("18"))
+                                if (medicalcasedata.PaisServicio == "76" && medicalcasedata.PaisPoliza == "600" && medicalcasedata.Red == "18")
                                 {
                                     content.Children.Add(sViewDP);
                                 }
-                                else if (medicalcasedata.PaisServicio.Equals("76") && medicalcasedata.PaisPoliza != "600" && medicalcasedata.Red.Equals("6"))
+                                else if (medicalcasedata.PaisServicio == "76" && medicalcasedata.PaisPoliza != "600" && medicalcasedata.Red == "6")
                                 {
                                     content.Children.Add(sViewDP);
                                 }
@@ -191,9 +191,8 @@ namespace ObteRio
 
                     frame.Children.Add(content);
 
-                    // Because the count is never zero inside this loop, the condition is always
-                    // true and every card, the last one included, gets a separator.
-                    if (last != medicalcasedata || (MedicalCase.Length)!= 0)
+                    // Every card but the last gets a separator.
+                    if (last != medicalcasedata && (MedicalCase.Length)!= 0)
                     {
                         frame.Children.Add(separator);
                     }

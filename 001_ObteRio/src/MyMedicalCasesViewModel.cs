@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -158,10 +159,9 @@ namespace ObteRio
                 NavigationPage.SetHasBackButton(Page, false);
                 try
                 {
-                    // The values are joined without URL encoding. A case number or date that
-                    // contains "&" or spaces changes the query. If url_api is missing, the URL
-                    // starts at the path.
-                    String url = Session.Content["url_api"]?.ToString() + "/document_medical_cases_excel_app?poliza=" + poliza + "&estado=" + estado + "&dias_servicio_desde=" + fecha_desde + "&nombre_proveedor=" + nombre_proveedor + "&numero_caso=" + p_numero_caso;
+                    // The values are URL-encoded, so "&", "+" or spaces reach the server as typed.
+                    // If url_api is missing, the URL starts at the path.
+                    String url = Session.Content["url_api"]?.ToString() + "/document_medical_cases_excel_app?poliza=" + WebUtility.UrlEncode(poliza) + "&estado=" + WebUtility.UrlEncode(estado) + "&dias_servicio_desde=" + WebUtility.UrlEncode(fecha_desde) + "&nombre_proveedor=" + WebUtility.UrlEncode(nombre_proveedor) + "&numero_caso=" + WebUtility.UrlEncode(p_numero_caso);
                     var file = await WebService.Document(url, Session.Content["jwt"] as string);
 
                     // The file is always shared with the name MedicalCases.xlsx.

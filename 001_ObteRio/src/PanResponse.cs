@@ -48,8 +48,8 @@ namespace ObteRio
             }
             if (e.Status == GestureStatus.Running)
             {
-                // Once the scale passes 2, further pinching only pins the scale to 2 and stops
-                // updating translation.
+                // currentScale is clamped to 2 below, so it never passes 2 and this branch only
+                // guards the cap.
                 if (currentScale > 2.0)
                 {
                     Content.Scale = 2;
@@ -58,9 +58,9 @@ namespace ObteRio
                 {
                     // Calculate the scale factor to be applied. 
                     currentScale += (e.Scale - 1) * startScale;
-                    // Never shrinks below original size, so the translation range below is never
-                    // positive.
-                    currentScale = Math.Max(1, currentScale);
+                    // Never shrinks below original size nor grows past 2x, so the translation range
+                    // below is never positive and matches the scale that is set.
+                    currentScale = currentScale.Clamp(1, 2);
 
                     // The ScaleOrigin is in relative coordinates to the wrapped user interface element,
                     // so get the X pixel coordinate.

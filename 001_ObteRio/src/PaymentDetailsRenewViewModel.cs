@@ -115,7 +115,7 @@ public string PaymentMethod { get; set; }
             PaymentFrequency = str_bill_mode;
             // Parsed as en-US, so "1234.5" reads the same on any device. Under en-US formatting,
             // N2 shows it as "1,234.50".
-            ValAmountBalance = double.Parse(prerenew.PrimaWithFee, culture);
+            ValAmountBalance = double.Parse(AmountDue, culture);
             CurrentPremium = Math.Round(ValAmountBalance, 2, MidpointRounding.AwayFromZero).ToString("N2");
                 // A renewal always shows payment number 1, e.g. "$ 1,234.50 - annual # 1".
                 AmountDueView =

@@ -265,7 +265,7 @@ namespace ObteRio
             }
             // str_bill_mode stays empty when the first balance is 0 or less, or when its
             // BillModeId is not 1 to 4. That gives text such as "$ 0.00 -  #2".
-            if (AmountBalance.Data != null)
+            if (AmountBalance.Data != null && AmountBalance.Data.Length != 0)
             {
                 if (valAmountBalanceData[0].AmountBalance != null)
                 {
@@ -290,7 +290,7 @@ namespace ObteRio
                         }
                     }
                 }
-                dato_bal = double.Parse(valAmountBalanceData[0].AmountBalance,culture);
+                dato_bal = double.Parse(valAmountBalanceData[0].AmountBalance ?? "0",culture);
 
                 // Example: balance 80.5, BillModeId 4, paymentNumber 3 gives "$ 80.50 - monthly
                 // #3". AmountDue keeps the unrounded value.

@@ -326,9 +326,8 @@ namespace ObteRio
                         subOptionStack.Children.Add(subHorizontalStack4);
                         subOptionStack.Children.Add(subHorizontalStack5);
 
-                        // Lengths here are always above zero, so this condition is never true and
-                        // every extension block, the last included, gets a separator.
-                        if (!(lastOne == extensions && Policy.Extensiones.Length == 0))
+                        // Every extension block but the last gets a separator.
+                        if (!(lastOne == extensions || Policy.Extensiones.Length == 0))
                         {
                             subOptionStack.Children.Add(seperator);
                         }

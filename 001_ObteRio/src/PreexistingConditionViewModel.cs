@@ -125,6 +125,13 @@ namespace ObteRio
             values.Add(new KeyValuePair<string, string>("agent_name", AgentName));
             // With no member selected, patient is sent as null.
             values.Add(new KeyValuePair<string,string>("patient", MemberSelected?.ClientName));
+            values.Add(new KeyValuePair<string, string>("diagnostic", Diagnostic));
+            values.Add(new KeyValuePair<string, string>("treatment", Treatment));
+            values.Add(new KeyValuePair<string, string>("service_date", ServiceDate));
+            values.Add(new KeyValuePair<string, string>("country_of_service", CountryOfService));
+            values.Add(new KeyValuePair<string, string>("doctor_provider", DoctorProvider));
+            values.Add(new KeyValuePair<string, string>("hospital_clinic", HospitalClinic));
+            values.Add(new KeyValuePair<string, string>("contact_information", ContactInformation));
             try
             {
                 await WebService.PreexistingCondition(Session.Content["jwt"] as string, values);

@@ -40,8 +40,11 @@ namespace ObteRio
 			base.OnAppearing();
 
             // The sender object carries the picked item, the string its display text; the label is
-            // set here because entryType has no binding. Subscriptions are added on every
-            // appearance and never removed in this class.
+            // set here because entryType has no binding. Each appearance drops the subscriptions of
+            // the one before, so every message runs its handler once.
+            MessagingCenter.Unsubscribe<object, string>(this, "type");
+            MessagingCenter.Unsubscribe<object, string>(this, "specialite");
+            MessagingCenter.Unsubscribe<object, string>(this, "agreement");
             MessagingCenter.Subscribe<object, string>(this, "type", (obj, s) => {
                 entryType.Text = s;
 

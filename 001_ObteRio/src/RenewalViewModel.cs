@@ -111,9 +111,9 @@ namespace ObteRio
             // than yielding null.
             Policy = (Policy)Session.Content["policy"];
 
-            // Only the empty string counts as no e-mail; a null ClientEmail is passed on as null,
-            // and ButtonTransfer treats null as different from "".
-            if (Policy.ClientEmail != "")
+            // A missing policy or a null or empty ClientEmail leaves Email as "", so the send button
+            // stays disabled until an e-mail is typed.
+            if (!string.IsNullOrEmpty(Policy?.ClientEmail))
             {
                 Email = Policy.ClientEmail;
             }
@@ -197,9 +197,9 @@ namespace ObteRio
             // success and the error path.
             Page.IsBusy = true;
             NavigationPage.SetHasBackButton(Page, false);
-            PolicyRenew = await WebService.GetInformationRenewal(Session.Content["jwt"] as string, compania);
             try
             {
+                PolicyRenew = await WebService.GetInformationRenewal(Session.Content["jwt"] as string, compania);
 
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);

@@ -85,7 +85,7 @@ namespace ObteRio
                     StackLayout row2 = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
                     StackLayout row3 = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
 
-                    row.Children.Add(new Label { Text = _._("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
+                    row.Children.Add(new Label { Text = _._("policy_data_no_policy"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row.Children.Add(new Label { Text = enmienda.PolicyNumber, Style = ContentStyle });
                     row2.Children.Add(new Label { Text = _._("effective_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row2.Children.Add(new Label { Text = enmienda.FechaFormated, Style = ContentStyle });

@@ -189,6 +189,9 @@ namespace ObteRio.Tests
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => new PageService().PushAsync(new PreexistingConditionView()));
             _app.Run("");
             _app.Pick(T("patient"), "Pedro Rivas");
+            var form = (PreexistingConditionViewModel)_app.Phone.TopPage.BindingContext;
+            form.Diagnostic = "Asthma";
+            form.HospitalClinic = "Clinica Sur";
             _app.Phone.FilePick = _ => Task.FromResult(new FileResult(scan));
             try
             {
@@ -205,6 +208,7 @@ namespace ObteRio.Tests
             Assert.Equal("Pedro Rivas", (string)sent["patient"]);
             Assert.Equal("Ana Rivas", (string)sent["policy_owner"]);
             Assert.Equal("scan.jpg", (string)sent["file_1_name"]);
+            Assert.Equal(("Asthma", "Clinica Sur"), ((string)sent["diagnostic"], (string)sent["hospital_clinic"]));
             Assert.Equal(300, (int)sent["file_1_size"]);
         }
 
@@ -231,6 +235,28 @@ namespace ObteRio.Tests
             _app.Answer(T("accept"));
             Assert.Contains("Shared: DischargeNote.pdf", _app.Output);
             Assert.Contains("Diagnosis: J02.9", _app.Shared("DischargeNote.pdf"));
+        }
+
+        [Fact]
+        public void ConsultWithoutIntakeDataRoomLinkOrSymptomsStillOpens()
+        {
+            _app.SignIn();
+            var consults = Store.Section("galbetra_consults")["1000001"].AsArray();
+            consults[1].AsObject().Remove("memIntakeData");
+            consults[1]["vwr"] = null;
+            consults[0]["memIntakeData"]["smptms"] = new System.Text.Json.Nodes.JsonArray();
+            _app.Tap(T("telemedicine"));
+
+            string screen = _app.Tap(T("view_details"));
+            Assert.IsType<GeneralConsultView>(_app.Phone.TopPage);
+            Assert.Contains(T("room_link") + ":\n" + T("room_id") + ":", screen);
+            Assert.Contains(T("consult_reason") + ":\n" + T("symptoms") + ":\n", screen);
+
+            _app.Run("back");
+            int completed = int.Parse(Regex.Matches(_app.Phone.Screen, @"\[(\d+)\] " + T("view_details")).Last().Groups[1].Value);
+            screen = _app.Run("tap " + completed);
+            Assert.IsType<GeneralConsultView>(_app.Phone.TopPage);
+            Assert.Contains("Sore throat and fever\n" + T("symptoms") + ":\n" + T("known_allergies"), screen);
         }
 
         /// <summary>

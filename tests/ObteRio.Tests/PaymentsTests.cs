@@ -87,6 +87,24 @@ namespace ObteRio.Tests
             string pdf = _app.Shared("001-001-0003107.pdf");
             Assert.StartsWith("%PDF", pdf);
             Assert.Contains("Invoice 001-001-0003107", pdf);
+
+            // A share that fails (the shared folder cannot be made) shows its error and frees the page.
+            string shared = Path.Combine(_app.WorkFolder, "shared");
+            Directory.Move(shared, shared + ".kept");
+            File.WriteAllText(shared, "");
+            try
+            {
+                _app.Tap("001-001-0002961");
+                _app.Answer(T("accept"));
+                Assert.Equal(T("error_ocurred"), _app.Phone.PendingAlert.Title);
+                _app.Answer(T("accept"));
+                Assert.False(_app.Phone.TopPage.IsBusy);
+            }
+            finally
+            {
+                File.Delete(shared);
+                Directory.Move(shared + ".kept", shared);
+            }
         }
 
         [Fact]
@@ -147,6 +165,25 @@ namespace ObteRio.Tests
             screen = _app.Tap(T("online_payments"));
             Assert.Contains(T("current_premium") + "\n" + premium, screen);
             Assert.Contains("$ 420.00 - " + T("monthly") + " #12", screen);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PaymentFormOpensWithoutAnOpenBalanceOrItsAmount(bool rowWithoutAmount)
+        {
+            Premium(() =>
+            {
+                var balance = Stored("amount_balance").AsObject();
+                if (rowWithoutAmount)
+                    balance["data"][0].AsObject().Remove("amountBalance");
+                else
+                    balance["data"] = new JsonArray();
+                Store.Set("amount_balance", "1000001", balance);
+            });
+            string screen = _app.Tap(T("online_payments"));
+            Assert.IsType<PaymentDetailsView>(_app.Phone.TopPage);
+            Assert.Equal(rowWithoutAmount, screen.Contains("$ 0.00 -  #12"));
         }
 
         [Theory]
@@ -304,6 +341,29 @@ namespace ObteRio.Tests
             _app.Tap(T("send_payment"));
             Assert.StartsWith("Not paid", _app.Phone.PendingAlert.Message);
             Assert.Equal(("NO", "741"), ((string)Stored("payments")[0]["is_renovacion"], (string)Stored("payments")[0]["issuer_code"]));
+        }
+
+        [Fact]
+        public void RenewalPaymentWithoutAPremiumShowsZeroAndAFailedLoadShowsTheError()
+        {
+            Menu(() =>
+            {
+                JsonNode renewal = Stored("renewals");
+                renewal["prima_with_fee"] = "";
+                Store.Set("renewals", "1000001", renewal);
+            });
+            _app.Tap(T("dashboard_renewal_information_title"));
+            string screen = _app.Tap(T("payment_vgii"));
+            Assert.IsType<PaymentDetailsViewRenew>(_app.Phone.TopPage);
+            Assert.Contains("$ 0.00 - " + T("monthly") + " # 1", screen);
+
+            _app.Run("back");
+            Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            _app.Tap(T("payment_vgii"));
+            Assert.Equal("Invalid or expired session token", _app.Phone.PendingAlert.Message);
+            _app.Answer(T("accept"));
+            Assert.IsType<RenewalView>(_app.Phone.TopPage);
+            Assert.False(_app.Phone.TopPage.IsBusy);
         }
 
         [Fact]
