@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -60,7 +61,7 @@ namespace ObteRio
             this.SelectOption = _._("select_option");
 
             // Prefilled with today's date as month/day/year; the date picker allows no earlier day.
-            this.DateOfCall = DateTime.Now.ToString("MM/dd/yyyy");
+            this.DateOfCall = DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -129,9 +129,8 @@ namespace ObteRio
 			this.EncounterNote = galbetraDischargeNote.SOAPNoteSubjective + "\r\n" + galbetraDischargeNote.SOAPNoteObjective;
 			this.DischargeNoteUrl = galbetraDischargeNote.DischargeNoteUrl;
 
-			// Compares against the empty string only, so a null URL also counts as present and
-			// still shows the attachment.
-			if (this.DischargeNoteUrl != "")
+			// A null or empty URL means there is no discharge note to attach.
+			if (!string.IsNullOrEmpty(this.DischargeNoteUrl))
 				this.isVisibleAttachment = true;
 
 			// The link and the fallback label are mutually exclusive: exactly one of them is

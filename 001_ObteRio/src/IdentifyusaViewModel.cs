@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -41,7 +42,7 @@ namespace ObteRio
                 var arguments = new List<KeyValuePair<string, string>>();
                 arguments.Add(new KeyValuePair<string, string>("nombre_proveedor", ProviderName));
                 arguments.Add(new KeyValuePair<string, string>("tax_id", TaxId));
-                arguments.Add(new KeyValuePair<string, string>("fecha_servicio", HistoryDate.ToString("MM/dd/yyyy")));
+                arguments.Add(new KeyValuePair<string, string>("fecha_servicio", HistoryDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
                 Stream stream = await WebService.DocumentForProvider(_documents.TarjetaUSAConvenience.DirectDownload, Session.Content["jwt"] as string, arguments);
                 DependencyService.Get<IShareable>().OpenShareIntent(stream, _documents.TarjetaUSAConvenience.Label + ".pdf", "application/pdf");
             }
@@ -55,7 +56,7 @@ namespace ObteRio
 
         async Task SendProviderId()
         {
-            await PageService.PushPopupAsync(new SendProviderIdPopup(ProviderName, TaxId, HistoryDate.ToString("MM/dd/yyyy")), true);
+            await PageService.PushPopupAsync(new SendProviderIdPopup(ProviderName, TaxId, HistoryDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)), true);
         }
     }
 }

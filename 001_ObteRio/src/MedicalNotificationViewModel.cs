@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -67,7 +68,7 @@ namespace ObteRio
             this.Countries = countryList.ToArray();
 
             // Prefilled with today's date as month/day/year, e.g. "03/07/2024" for 7 March 2024.
-            this.ServiceDate = DateTime.Now.ToString("MM/dd/yyyy");
+            this.ServiceDate = DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
             // Exactly one of the two visibility flags is true, chosen by the same company code as
             // the country list.

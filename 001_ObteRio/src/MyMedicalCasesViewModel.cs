@@ -165,7 +165,7 @@ namespace ObteRio
                     var file = await WebService.Document(url, Session.Content["jwt"] as string);
 
                     // The file is always shared with the name MedicalCases.xlsx.
-                    DependencyService.Get<IShareable>().OpenShareIntent(file, "MedicalCases.xlsx", "application/vnd.ms-excel");
+                    DependencyService.Get<IShareable>().OpenShareIntent(file, "MedicalCases.xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
                 }
                 catch (Exception ex)
                 {
