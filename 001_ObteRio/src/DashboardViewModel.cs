@@ -107,8 +107,8 @@ namespace ObteRio
             if (aceptar)
             {
                 // The flag is cleared in session and stored options only once the user confirms.
-                SessionService.Instance.ImBeautiful = false;
-                OptionsProperties.Instance.Update("imbeautiful", false);
+                Session.ImBeautiful = false;
+                Options.Update("imbeautiful", false);
                 // Blanking the stored token and saving before showing the login page means the
                 // next launch also starts signed out.
                 Options.Update("jwt", "");
