@@ -14,7 +14,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
 
             // The language service must be assigned above before this line, because the
             // back-button title is translated here.
@@ -30,7 +30,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
 
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
             BindingContext = new BankAchViewModel(this,bankInformation);

@@ -10,7 +10,7 @@ namespace ObteRio
 		public BankChView()
 		{
 			InitializeComponent();
-			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 			// Sets the back-button title shown on pages pushed on top of this one, not on this
 			// page itself.
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
@@ -23,7 +23,7 @@ namespace ObteRio
 		public BankChView(string bankInformation)
         {
 			InitializeComponent();
-			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 			BindingContext = new BankChViewModel(this, bankInformation);
         }

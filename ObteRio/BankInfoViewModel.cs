@@ -58,7 +58,6 @@ namespace ObteRio
             SubmitClaimCommand = new Command(async () => await SubmitClaim());
             EobCommand = new Command(async () => await EOB());
             DetalleReclamoCommand = new Command(async () => await DetallesRelamos());
-            ImBeautiful = Session.ImBeautiful;
             // Get policy object
             Policy = (Policy)Session.Content["policy"];
             if (Policy != null)

@@ -12,7 +12,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back button title on pages pushed above this one, not on this page.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
@@ -26,7 +26,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
             BindingContext = new BankNaViewModel(this, bankInformation);

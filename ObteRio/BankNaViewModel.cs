@@ -30,7 +30,6 @@ namespace ObteRio
             ImBeautiful = Session.ImBeautiful;
             Page = page;
             SaveCommand = new Command(async () => await SaveBtn());
-            ImBeautiful = Session.ImBeautiful;
             // Casts the session entry; a missing "policy" key or a different stored type throws
             // here and the screen cannot open.
             Policy = (Policy)Session.Content["policy"];
@@ -41,7 +40,6 @@ namespace ObteRio
             ImBeautiful = Session.ImBeautiful;
             Page = page;
             SaveCommand = new Command(async () => await SaveBtn());
-            ImBeautiful = Session.ImBeautiful;
             Policy = (Policy)Session.Content["policy"];
             BankInformation = bankInformation;
             Type = "N/A";

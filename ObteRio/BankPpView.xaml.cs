@@ -10,7 +10,7 @@ namespace ObteRio
 		{
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // The title applies to the back button of pages pushed on top of this one, not this
             // page's own.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
@@ -25,7 +25,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
             BindingContext = new BankPpViewModel(this, bankInformation);

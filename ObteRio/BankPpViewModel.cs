@@ -30,7 +30,6 @@ namespace ObteRio
             ImBeautiful = Session.ImBeautiful;
             Page = page;
             SaveCommand = new Command(async () => await SaveBtn());
-            ImBeautiful = Session.ImBeautiful;
             // Throws if the session holds no "policy" entry or holds another type under that key.
             Policy = (Policy)Session.Content["policy"];
             Type = "PP";
@@ -40,7 +39,6 @@ namespace ObteRio
             ImBeautiful = Session.ImBeautiful;
             Page = page;
             SaveCommand = new Command(async () => await SaveBtn());
-            ImBeautiful = Session.ImBeautiful;
             Policy = (Policy)Session.Content["policy"];
             BankInformation = bankInformation;
             Type = "PP";

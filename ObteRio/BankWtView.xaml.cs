@@ -10,11 +10,10 @@ namespace ObteRio
         public BankWtView()
 		{
 			InitializeComponent();
-			var page = this;
-			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 			// Labels the back button of pages pushed above this one.
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
-			BindingContext = new BankWtViewModel(page);
+			BindingContext = new BankWtViewModel(this);
 		}
 
 		/// <summary>
@@ -24,7 +23,7 @@ namespace ObteRio
 		public BankWtView(string bankInformation)
 		{
 			InitializeComponent();
-		LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+		LanguageService = ObteRio.LanguageService.Instance;
 		NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
 		BindingContext = new BankWtViewModel(this, bankInformation);
 		}

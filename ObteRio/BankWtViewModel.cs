@@ -36,7 +36,6 @@ namespace ObteRio
             SaveCommand = new Command(async () => {
                 await SaveBtn();
             });
-            ImBeautiful = Session.ImBeautiful;
             Policy = (Policy) Session.Content["policy"];
             Type = "WT";
             SelectedAccuntType = "";
@@ -58,7 +57,6 @@ namespace ObteRio
             SaveCommand = new Command(async () => {
                 await SaveBtn();
             });
-            ImBeautiful = Session.ImBeautiful;
             Policy = (Policy)Session.Content["policy"];
             Type = "WT";
             BankInformation = bankInformation;

@@ -10,7 +10,7 @@ namespace ObteRio
 
         public BillingView()
         {
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 
             // Sets the back-button text shown on pages pushed above this one; LanguageService must
             // be assigned first.

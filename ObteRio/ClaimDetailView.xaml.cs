@@ -13,7 +13,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 
             // Sets the localized title for the back button shown on pages pushed on top of this
             // one.

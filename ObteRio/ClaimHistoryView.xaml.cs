@@ -8,7 +8,7 @@ namespace ObteRio {
         ILanguageService LanguageService { get; set; }
         public ClaimHistoryView(Claim[] claims) {
             InitializeComponent();
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back button label seen on pages pushed above this one, not on this page
             // itself.
             NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button", false));

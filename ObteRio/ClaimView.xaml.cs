@@ -11,7 +11,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 
             // This sets the back-button label shown on pages pushed from here, not on this page.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));

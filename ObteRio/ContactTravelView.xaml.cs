@@ -10,7 +10,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 
             // Sets the back-button text that pages pushed from this one show, not this page's own.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));

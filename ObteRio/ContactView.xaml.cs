@@ -9,7 +9,7 @@ namespace ObteRio
         {
             InitializeComponent();
             
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back label shown on pages pushed after this one, not on this page's own
             // back button.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));

@@ -15,7 +15,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
             NavigationPage.SetTitleIcon(this, "logo.png");
 

@@ -26,7 +26,7 @@ namespace ObteRio
 		{
 			InitializeComponent();
 
-			LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 
 			// This title is shown on the back button of pages pushed on top of this one, not on
 			// this page.

@@ -9,7 +9,7 @@ namespace ObteRio
         public EobView()
         {
             InitializeComponent();
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // The back button title set here shows on pages pushed on top of this one.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
             // Set after InitializeComponent so the XAML bindings resolve against this view model.

@@ -8,7 +8,7 @@ namespace ObteRio
         public ExtendView()
         {
             InitializeComponent();
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back-button text that pages pushed after this one display.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
 

@@ -11,7 +11,7 @@ namespace ObteRio
 		public GeneralConsultView(GalbetraMember galbetraConsultDetail, GalbetraDischargeNote galbetraDischargeNote)
 		{
 			InitializeComponent();
-			this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+			this.LanguageService = ObteRio.LanguageService.Instance;
 			// Labels the back button on pages pushed above this one.
 			NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button", false));
 			// Assigned after InitializeComponent so XAML-built controls inherit this context.

@@ -13,7 +13,7 @@ namespace ObteRio
             // The view model receives this page as well as the member.
             BindingContext = new IdCardExpandViewModel(this, _member);
 
-            this.LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
         }

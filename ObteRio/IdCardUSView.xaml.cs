@@ -19,7 +19,7 @@ namespace ObteRio
 			// Builds the XAML tree first, so the list view exists before the binding context is
 			// set below.
 			InitializeComponent();
-			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
 			// The view model gets this page; the list binds lstMembersUS and SelectedItem two-way.
 			BindingContext = new IdCardUSViewModel(this);

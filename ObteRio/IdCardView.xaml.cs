@@ -13,7 +13,7 @@ namespace ObteRio
         public IdCardView()
         {
             InitializeComponent();
-            this.LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
             BindingContext = new IdCardViewModel(this);
         }

@@ -9,7 +9,7 @@ namespace ObteRio
         public IdentifyUsaView()
         {
             InitializeComponent();
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
 
             // The back button title is set on this page, so the page pushed after it shows this
             // translated text.

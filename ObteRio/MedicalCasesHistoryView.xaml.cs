@@ -12,7 +12,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 			// This caption appears on the back button of pages pushed on top of this one.
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
 

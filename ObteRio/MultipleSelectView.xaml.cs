@@ -21,7 +21,7 @@ namespace ObteRio
 		public MultipleSelectView (List<StandarObjectList> DataSelect, string select)
 		{
 			InitializeComponent ();
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             foreach (var item in DataSelect)
             {
                 List.Add(new MultipleSelect { Text = item.ObjectName, Id = item.ObjectId });

@@ -12,7 +12,7 @@ namespace ObteRio
             InitializeComponent();
 
 
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back button label shown on pages pushed above this one, not on this page.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
             // The XAML binds ImBeautiful and MembersStacks to this view model.

@@ -14,7 +14,7 @@ namespace ObteRio
         {
             // Builds the XAML elements before any binding context exists.
             InitializeComponent();
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button", false));
             // The view model takes this page and the results; ButtonsProvider, NoData and
             // ProviderAllCommand bind to it.

@@ -11,7 +11,7 @@ namespace ObteRio
         {
             InitializeComponent();
             // Uses the shared LanguageService instance.
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
 
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 

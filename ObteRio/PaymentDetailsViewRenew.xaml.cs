@@ -14,7 +14,7 @@ namespace ObteRio
         {
             InitializeComponent();
             dataRenew = new PaymentDetailsRenewViewModel(this, informationRenewsal, renovacionActiva);
-            LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // This title labels the back button on pages pushed on top of this one, not this
             // page's own.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));

@@ -16,7 +16,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            LanguageService = ObteRio.LanguageService.Instance;
             // Sets the back-button label on pages pushed above this one, not on this page.
             NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button"));
 

@@ -15,7 +15,7 @@ namespace ObteRio
 		public PolicyExtensionView(PolicyExtension extension)
 		{
 			InitializeComponent();
-			LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+			LanguageService = ObteRio.LanguageService.Instance;
 			// Sets the back button title that pages pushed on top of this one show.
 			NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 			BindingContext = new PolicyExtensionViewModel(extension);

@@ -19,7 +19,7 @@ namespace ObteRio
             InitializeComponent();
 
 
-            this.LanguageService = LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
 
             // The translated title is set after the language service is assigned, because it is
             // read through that property.

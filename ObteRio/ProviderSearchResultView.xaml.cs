@@ -16,7 +16,7 @@ namespace ObteRio
         {
             this.InitializeComponent();
             
-            this.LanguageService = this.LanguageService = ObteRio.LanguageService.Instance;
+            this.LanguageService = ObteRio.LanguageService.Instance;
             // This title shows on the back button of pages pushed on top of this one, not on this
             // page's own.
             NavigationPage.SetBackButtonTitle(this, this.LanguageService.Translate("back_button", false));
