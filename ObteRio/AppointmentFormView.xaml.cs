@@ -41,7 +41,7 @@ namespace ObteRio
 
             var background = new Image
             {
-                Source = (ImageSource)((IMarkupExtension)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }).ProvideValue(null),
+                Source = (ImageSource)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }.ProvideValue(null),
                 Aspect = Aspect.AspectFill,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -221,7 +221,7 @@ namespace ObteRio
         {
             // Resolves the translation the same way the markup extension does in XAML, with no
             // service provider, so the result is only the looked-up string.
-            return (string)((IMarkupExtension)new Translate { Key = key }).ProvideValue(null);
+            return (string)new Translate { Key = key }.ProvideValue(null);
         }
 
         static Label HealthLabel(string translationKey)

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
 
 namespace ObteRio
@@ -204,7 +203,7 @@ namespace ObteRio
 		{
 			// ProvideValue is called with a null service provider, so Translate must resolve the
 			// key without one.
-			return (string)((IMarkupExtension)new Translate { Key = key }).ProvideValue(null);
+			return (string)new Translate { Key = key }.ProvideValue(null);
 		}
 
 		private static object Resource(string key)

@@ -78,7 +78,7 @@ namespace ObteRio
             {
                 StandarObjectList _PeriodSelected = PeriodSelected;
                 //Bloqueo la pagina
-                (Page as ContentPage).IsBusy = true;
+                Page.IsBusy = true;
                 NavigationPage.SetHasBackButton(Page, false);
 
                 List<KeyValuePair<string, string>> Periods = new List<KeyValuePair<string, string>>();
@@ -92,14 +92,14 @@ namespace ObteRio
                     // page busy with no back button.
                     PolicyPayments PolicyHistoryPayment = await WebService.GetDataHistoricByPolicyAndPeriods(Session.Content["jwt"] as String, Periods);
 
-                    (Page as ContentPage).IsBusy = false;
+                    Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
                     // 0 marks a first load, so the page buttons are rebuilt for the new period.
                     PaymentHistoryLayout(PolicyHistoryPayment, 0);
                 }
                 catch (WebserviceException mexc)
                 {
-                    (Page as ContentPage).IsBusy = false;
+                    Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
                     await PageService.DisplayAlert(_._("error_ocurred"), mexc.Message, _._("accept"));
                 }
@@ -108,12 +108,12 @@ namespace ObteRio
             else
             {
                 //Bloqueo la pagina
-                (Page as ContentPage).IsBusy = true;
+                Page.IsBusy = true;
                 NavigationPage.SetHasBackButton(Page, false);
 
                 PaymentHistoryLayout(null, 0);
 
-                (Page as ContentPage).IsBusy = false;
+                Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
             }
 
@@ -478,7 +478,7 @@ namespace ObteRio
             {
                 StandarObjectList _PeriodSelected = PeriodSelected;
                 //Bloqueo la pagina
-                (Page as ContentPage).IsBusy = true;
+                Page.IsBusy = true;
                 NavigationPage.SetHasBackButton(Page, false);
 
                 List<KeyValuePair<string, string>> Periods = new List<KeyValuePair<string, string>>();
@@ -493,13 +493,13 @@ namespace ObteRio
                 {
                     PolicyPayments PolicyHistoryPayment = await WebService.GetDataHistoricByPolicyAndPeriods(Session.Content["jwt"] as String, Periods);
 
-                    (Page as ContentPage).IsBusy = false;
+                    Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
                     PaymentHistoryLayout(PolicyHistoryPayment,numbutton);
                 }
                 catch (WebserviceException mexc)
                 {
-                    (Page as ContentPage).IsBusy = false;
+                    Page.IsBusy = false;
                     NavigationPage.SetHasBackButton(Page, true);
                     await PageService.DisplayAlert(_._("error_ocurred"), mexc.Message, _._("accept"));
                 }
@@ -507,12 +507,12 @@ namespace ObteRio
             else
             {
                 //Bloqueo la pagina
-                (Page as ContentPage).IsBusy = true;
+                Page.IsBusy = true;
                 NavigationPage.SetHasBackButton(Page, false);
 
                 PaymentHistoryLayout(null, numbutton);
 
-                (Page as ContentPage).IsBusy = false;
+                Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
             }
         }

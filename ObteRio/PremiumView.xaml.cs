@@ -24,7 +24,7 @@ namespace ObteRio
 
             var background = new Image
             {
-                Source = (ImageSource)((IMarkupExtension)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }).ProvideValue(null),
+                Source = (ImageSource)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }.ProvideValue(null),
                 Aspect = Aspect.AspectFill,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -297,7 +297,7 @@ namespace ObteRio
         /// </summary>
         private static string Translated(string key)
         {
-            return (string)((IMarkupExtension)new Translate { Key = key }).ProvideValue(null);
+            return (string)new Translate { Key = key }.ProvideValue(null);
         }
     }
 }

@@ -327,12 +327,12 @@ namespace ObteRio
                         // The Discount* fields hold the discounted installment amount itself, not
                         // a rate, so they replace the base premium instead of reducing it.
                         current_premium = Double.Parse(policyinformation.DiscountAnnual, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
                     {
                         current_premium = Double.Parse(policyinformation.Anuual, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
 
                     // PrimaAnualizadaActual wins whenever it is positive. Otherwise the annual
@@ -341,10 +341,10 @@ namespace ObteRio
                     if (Double.Parse(policyinformation.PrimaAnualizadaActual, us) > 0)
                     {
                         TemYearPremium = Double.Parse(policyinformation.PrimaAnualizadaActual, us);
-                        dato_annualized_premium = "$ " + Math.Round((Double)TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
-                        dato_annualized_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                 }
 
                 if (policyinformation.BillMode == 6)
@@ -356,21 +356,21 @@ namespace ObteRio
                          (Double.Parse(policyinformation.DiscountSemiAnnual, us) > 0))
                     {
                         current_premium = Double.Parse(policyinformation.DiscountSemiAnnual, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
                     {
                         current_premium = Double.Parse(policyinformation.Semiannual, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
 
                     if (Double.Parse(policyinformation.PrimaAnualizadaActual, us) > 0)
                     {
                         TemYearPremium = Double.Parse(policyinformation.PrimaAnualizadaActual, us);
-                        dato_annualized_premium = "$ " + Math.Round((Double)TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
-                        dato_annualized_premium = "$ " + Math.Round((Double)(current_premium * 2), 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(current_premium * 2, 2, MidpointRounding.AwayFromZero).ToString("N2");
 
                 }
 
@@ -384,21 +384,21 @@ namespace ObteRio
                          (Double.Parse(policyinformation.DiscountQuarterly, us) > 0))
                     {
                         current_premium = Double.Parse(policyinformation.DiscountQuarterly, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
                     {
                         current_premium = Double.Parse(policyinformation.Quaterly, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
 
                     if (Double.Parse(policyinformation.PrimaAnualizadaActual, us) > 0)
                     {
                         TemYearPremium = Double.Parse(policyinformation.PrimaAnualizadaActual, us);
-                        dato_annualized_premium = "$ " + Math.Round((Double)TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
-                        dato_annualized_premium = "$ " + Math.Round((Double)(current_premium * 4), 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(current_premium * 4, 2, MidpointRounding.AwayFromZero).ToString("N2");
 
                 }
 
@@ -411,21 +411,21 @@ namespace ObteRio
                          (Double.Parse(policyinformation.DiscountMonthly, us) > 0))
                     {
                         current_premium = Double.Parse(policyinformation.DiscountMonthly, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
                     {
                         current_premium = Double.Parse(policyinformation.Monthly, us);
-                        dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
 
                     if (Double.Parse(policyinformation.PrimaAnualizadaActual, us) > 0)
                     {
                         TemYearPremium = Double.Parse(policyinformation.PrimaAnualizadaActual, us);
-                        dato_annualized_premium = "$ " + Math.Round((Double)TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(TemYearPremium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                     }
                     else
-                        dato_annualized_premium = "$ " + Math.Round((Double)(current_premium * 12), 2, MidpointRounding.AwayFromZero).ToString("N2");
+                        dato_annualized_premium = "$ " + Math.Round(current_premium * 12, 2, MidpointRounding.AwayFromZero).ToString("N2");
                 }
 
             
@@ -440,7 +440,7 @@ namespace ObteRio
                 if (d_issue == d_hist)
                 {
                     current_premium = current_premium + Double.Parse(policyinformation.PolicyFee, us);
-                    dato_current_premium = "$ " + Math.Round((Double)current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
+                    dato_current_premium = "$ " + Math.Round(current_premium, 2, MidpointRounding.AwayFromZero).ToString("N2");
                 }
 
 

@@ -37,7 +37,7 @@ namespace ObteRio
 
             var backgroundImage = new Image
             {
-                Source = (ImageSource)((IMarkupExtension)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }).ProvideValue(null),
+                Source = (ImageSource)new EmbeddedImage { ResourceId = "ObteRio.Resources.Images.login-stretch.jpg" }.ProvideValue(null),
                 Aspect = Aspect.AspectFill,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -357,7 +357,7 @@ namespace ObteRio
         private static string Translated(string key)
         {
             // The extension is called with a null service provider.
-            return (string)((IMarkupExtension)new Translate { Key = key }).ProvideValue(null);
+            return (string)new Translate { Key = key }.ProvideValue(null);
         }
     }
 }
