@@ -166,8 +166,6 @@ namespace ObteRio
 		// changes language
 		public bool Change(string Language)
 		{
-			bool result = false;
-
 			// if dictionary has target language key, uses it
 			if (Available.ContainsKey(Language))
 			{
@@ -178,7 +176,7 @@ namespace ObteRio
 			{
 				// Unknown names, such as "fr", fall back to en_US.
 				Current = DefaultLanguage;
-				return result;
+				return false;
 			}
 		}
 

@@ -57,8 +57,7 @@ namespace ObteRio
             // select_period can never fetch.
             foreach (PolicyPeriod _PolicyPeriod in PoliciyPeriods)
             {
-                StandarObjectList tempo = new StandarObjectList { ObjectId = _PolicyPeriod.Value, ObjectName = _PolicyPeriod.Texto };
-                periods.Add(tempo);
+                periods.Add(new StandarObjectList { ObjectId = _PolicyPeriod.Value, ObjectName = _PolicyPeriod.Texto });
             }
 
             Period = periods;

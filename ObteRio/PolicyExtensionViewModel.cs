@@ -176,8 +176,7 @@ namespace ObteRio
 
                     // Only the outer stack is kept for the list; the inner rows are reachable only
                     // through its Children.
-                    StackLayout MemberStack = ParentStack;
-                    MembersStacks.Add(MemberStack);
+                    MembersStacks.Add(ParentStack);
                 }
             }
         }

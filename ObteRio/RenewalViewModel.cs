@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -104,8 +103,6 @@ namespace ObteRio
             Email = "";
             EnableSendTransfer = false;
             RenovacionActiva = "NO";
-
-            CultureInfo culture = new CultureInfo("en-US");
 
             // A direct cast, so a stored value of another type throws InvalidCastException rather
             // than yielding null.
@@ -468,8 +465,7 @@ namespace ObteRio
 
                     // Panels are appended in the same order as MembersList, so MembersStacks[i]
                     // always renders MembersList[i].
-                    StackLayout stackLayout = panel;
-                    MembersStacks.Add(stackLayout);
+                    MembersStacks.Add(panel);
                 }
             }
         }
