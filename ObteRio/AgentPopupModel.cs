@@ -39,14 +39,14 @@ namespace ObteRio
 
         void GetAgentInfo()
 		{
-			var ralsavoDictionary = this.Session.Content["agent"] as RalsavoDictionary<string, object>;
+			var agentWrapper = this.Session.Content["agent"] as RalsavoDictionary<string, object>;
 
 			// A missing or non-object "agent"/"agency" entry yields null, and the name lookups
 			// below then throw.
-			RalsavoDictionary<string, object> _agent = (ralsavoDictionary["agent"] as JObject)?.ToObject<RalsavoDictionary<string, object>>();
-			RalsavoDictionary<string, object> _agency = (ralsavoDictionary["agency"] as JObject)?.ToObject<RalsavoDictionary<string, object>>();
-			string[] _AgentEmails = (ralsavoDictionary["agent_emails"] as JArray)?.ToObject<string[]>();
-			string[] _AgencyEmails = (ralsavoDictionary["agency_emails"] as JArray)?.ToObject<string[]>();
+			RalsavoDictionary<string, object> _agent = (agentWrapper["agent"] as JObject)?.ToObject<RalsavoDictionary<string, object>>();
+			RalsavoDictionary<string, object> _agency = (agentWrapper["agency"] as JObject)?.ToObject<RalsavoDictionary<string, object>>();
+			string[] _AgentEmails = (agentWrapper["agent_emails"] as JArray)?.ToObject<string[]>();
+			string[] _AgencyEmails = (agentWrapper["agency_emails"] as JArray)?.ToObject<string[]>();
 
 			AgentName = _agent["nombre"] as string;
 			AgencyName = _agency["nombre"] as string;

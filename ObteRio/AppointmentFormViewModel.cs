@@ -99,10 +99,10 @@ namespace ObteRio
             // Age is whole years from yyyyMMdd integers: 20240310 - 20060311 = 179999, and /10000
             // gives 17, so the birthday only counts once reached. DateTime.Parse throws on an
             // unparsable BirthDate.
-            DateTime convert = DateTime.Parse(_policyMember.BirthDate);
+            DateTime birthDate = DateTime.Parse(_policyMember.BirthDate);
             int nowdate = int.Parse(DateTime.Now.ToString("yyyyMMdd"));   
-            int dateBirth = int.Parse(convert.ToString("yyyyMMdd"));
-            int calc = (nowdate - dateBirth) /10000;
+            int dateBirth = int.Parse(birthDate.ToString("yyyyMMdd"));
+            int age = (nowdate - dateBirth) /10000;
 
             // For anyone but the owner the email field is shown; an email already on the consult
             // is locked and greyed. The owner's email comes from the policy and the field stays
@@ -122,7 +122,7 @@ namespace ObteRio
             else
                 EmailSend = _policy.ClientEmail;
 
-            Age = calc;
+            Age = age;
             // Under 18 by the calculation above shows the dependent section.
             if (Age < 18)
             {
@@ -199,22 +199,22 @@ namespace ObteRio
             // though sorting may move it away from the top of Symptoms.
             SymptomsSelected = _Symptoms[0];
 
-            List<StandarObjectList> Options;
-            Options = new List<StandarObjectList>()
+            List<StandarObjectList> yesNoOptions;
+            yesNoOptions = new List<StandarObjectList>()
             {
                 new StandarObjectList { ObjectId = "None", ObjectName = _._("no") },
                 new StandarObjectList { ObjectId = "Yes", ObjectName = _._("yes") },
             };
             // The three yes/no pickers share one list; "None" is the default and the ObjectId
             // sent.
-            Allergies = Options;
-            AllergieSelected = Options[0];
+            Allergies = yesNoOptions;
+            AllergieSelected = yesNoOptions[0];
 
-            MedicalConditions = Options;
-            MedicalConditionSelected = Options[0];
+            MedicalConditions = yesNoOptions;
+            MedicalConditionSelected = yesNoOptions[0];
 
-            CurrentMedication = Options;
-            CurrentMedicationSelected = Options[0];
+            CurrentMedication = yesNoOptions;
+            CurrentMedicationSelected = yesNoOptions[0];
 
             // States begins with only the placeholder; the command sends the picked state only
             // when PickerStatus is true and EntryStatus false, and otherwise the free-text State.

@@ -32,16 +32,14 @@ namespace ObteRio
             var accordion = new Accordion() { FirstExpaned = true, DataSource = GetBillingData(this._billings) };
             accordion.DataBind();
 
-            var StackLayoutMainContent = new StackLayout()
+            this.ButtonsBilling.Add(new StackLayout()
             {
                 Children =
                 {
                     new Label { Text = _._("years"), HorizontalTextAlignment = TextAlignment.Center, Font = Font.SystemFontOfSize(12, FontAttributes.Bold) },
                     accordion
                 }
-            };
-
-            this.ButtonsBilling.Add(StackLayoutMainContent);
+            });
 
             this.UpdateLanguage();
 
@@ -98,9 +96,9 @@ namespace ObteRio
         /// </summary>
         private async void OnListItemClicked(object o, ItemTappedEventArgs e)
         {
-            SimpleObject SObj = e.Item as SimpleObject;
+            SimpleObject row = e.Item as SimpleObject;
 
-            await this.ShowDocumentBilling(SObj.BillingDocument);
+            await this.ShowDocumentBilling(row.BillingDocument);
         }
 
         public List<Accordion.AccordionSource> GetBillingData(Billing[] billings)
@@ -117,11 +115,11 @@ namespace ObteRio
                 BillingLabelVisible = false;
             }
 
-            foreach (Billing bin in billings)
+            foreach (Billing billing in billings)
             {
                 // A year gets a section only the first time it is met, so each year appears once,
                 // in the order its first invoice appears in the array.
-                if (!auxYear.Contains(bin.Anio))
+                if (!auxYear.Contains(billing.Anio))
                 {//Si aun no hemos creado este acordion
 
                     var sources = new List<SimpleObject>();
@@ -130,10 +128,9 @@ namespace ObteRio
                     // section holds invoices one and three.
                     foreach (Billing b in billings)
                     {
-                        if (bin.Anio == b.Anio)
+                        if (billing.Anio == b.Anio)
                         {
-                            var sO = new SimpleObject { TextValue = b.ComprobanteNum, DataValue = b.ComprobanteNum, BillingDocument = b };
-                            sources.Add(sO);
+                            sources.Add(new SimpleObject { TextValue = b.ComprobanteNum, DataValue = b.ComprobanteNum, BillingDocument = b });
                             auxYear.Add(b.ComprobanteNum);
                         }
                     }
@@ -149,12 +146,12 @@ namespace ObteRio
 
                     var newSource = new Accordion.AccordionSource
                     {
-                        HeaderText = bin.Anio,
+                        HeaderText = billing.Anio,
                         HeaderTextColor = Color.White,
                         HeaderBackGroundColor = Color.FromHex("#032550"),
                         ContentItems = listView
                     };
-                    auxYear.Add(bin.Anio);
+                    auxYear.Add(billing.Anio);
                     sourceAccordinados.Add(newSource);
                 }
             }
@@ -179,7 +176,7 @@ namespace ObteRio
                 displayName.SetBinding(Label.ClassIdProperty, "DataValue");
 
 
-                var cellWrapper = new StackLayout
+                View = new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     VerticalOptions = LayoutOptions.StartAndExpand,
@@ -189,8 +186,6 @@ namespace ObteRio
                         displayName
                     }
                 };
-
-                View = cellWrapper;
             }
         }
                         

@@ -230,7 +230,7 @@ namespace ObteRio
                         BgColor = Color.FromHex("#EEECED");
                     }
 
-                    var stackTil = new StackLayout
+                    var stackTaxText = new StackLayout
                     {
                         Orientation = StackOrientation.Horizontal,
                         Padding = new Thickness(4, 2, 4, 2),
@@ -258,7 +258,7 @@ namespace ObteRio
                         }
                     };
 
-                    var stackTilValues = new StackLayout
+                    var stackTaxValue = new StackLayout
                     {
                         Orientation = StackOrientation.Horizontal,
                         Padding = new Thickness(4, 2, 4, 2),
@@ -275,9 +275,9 @@ namespace ObteRio
                     };
                 
 
-                    grd.Children.Add(stackTil, 0, index);
+                    grd.Children.Add(stackTaxText, 0, index);
                     grd.Children.Add(stackEmptyMember, 1, index);
-                    grd.Children.Add(stackTilValues, 2, index);
+                    grd.Children.Add(stackTaxValue, 2, index);
                 }
 
                 var stackTotalText = new StackLayout

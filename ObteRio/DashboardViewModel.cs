@@ -123,26 +123,26 @@ namespace ObteRio
 
             // The sheet lists three languages, but choices has four, so the French branch runs for
             // any unmatched non-cancel answer.
-            var source = await PageService.DisplayActionSheet(_._("select_language"), _._("cancel"), null, _._("spanish"), _._("english"), _._("portuguese"));
+            var language = await PageService.DisplayActionSheet(_._("select_language"), _._("cancel"), null, _._("spanish"), _._("english"), _._("portuguese"));
 
             string[] choices = new[] { _._("spanish"), _._("english"), _._("portuguese"), _._("french")};
             string choiceCancel = _._("cancel");
 
             // A null or empty result (sheet dismissed) and the cancel label both skip the change,
             // yet the dashboard is still rebuilt below.
-            if (!string.IsNullOrEmpty(source) && source != choiceCancel)
+            if (!string.IsNullOrEmpty(language) && language != choiceCancel)
             {
-                if (source.Equals(choices[1]))
+                if (language.Equals(choices[1]))
                 {
                     LanguageService.Change("en_US");
                     Options.Language = "en_US";
                 }
-                else if (source.Equals(choices[2]))
+                else if (language.Equals(choices[2]))
                 {
                     LanguageService.Change("pt_BR");
                     Options.Language = "pt_BR";
                 }
-                else if (source.Equals(choices[0]))
+                else if (language.Equals(choices[0]))
                 {
                     LanguageService.Change("es_MX");
                     Options.Language = "es_MX";

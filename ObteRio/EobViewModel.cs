@@ -33,11 +33,11 @@ namespace ObteRio
             {
                 if (PolicyEobs.Length > 0)
                 {
-                    // jumpLine holds the last claim, or null when the array is empty; it is
+                    // lastEob holds the last claim, or null when the array is empty; it is
                     // compared only in the separator check further down.
-                    var jumpLine = PolicyEobs.Length > 0 ? PolicyEobs[PolicyEobs.Length - 1] : null;
+                    var lastEob = PolicyEobs.Length > 0 ? PolicyEobs[PolicyEobs.Length - 1] : null;
 
-                    foreach (var eobs in PolicyEobs)
+                    foreach (var eob in PolicyEobs)
                     {
                         var lineSeparator = new BoxView
                         {
@@ -52,16 +52,16 @@ namespace ObteRio
                         var claimTypeStack = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
                         var downloadEobStack = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
                         claimNumberStack.Children.Add(new Label { Text = $"{_._("claim_number")}: ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                        claimNumberStack.Children.Add(new Label { Text = eobs.ClaimNumber, Style = ContentStyle });
+                        claimNumberStack.Children.Add(new Label { Text = eob.ClaimNumber, Style = ContentStyle });
                         claimTypeStack.Children.Add(new Label { Text = $"{_._("claim_type")}: ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                        claimTypeStack.Children.Add(new Label { Text = eobs.ClaimType, Style = ContentStyle });
+                        claimTypeStack.Children.Add(new Label { Text = eob.ClaimType, Style = ContentStyle });
                         downloadEobStack.Children.Add(new Label { Text = $"{_._("download_eob")}: ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
                         downloadEobStack.Children.Add(new Button
                         {
                             VerticalOptions = LayoutOptions.Center,
                             WidthRequest = 40,
                             HeightRequest = 40,
-                            Command = new Command(async () => await DownloadFile(eobs)),
+                            Command = new Command(async () => await DownloadFile(eob)),
                             Style = Resource("PrimaryButton") as Style,
                             Image = "search.png"
                         });
@@ -71,7 +71,7 @@ namespace ObteRio
                         mainDocumentsStack.Children.Add(downloadEobStack);
 
                         // Every claim block but the last gets the separator line below it.
-                        if (jumpLine != eobs && PolicyEobs.Length != 0)
+                        if (lastEob != eob && PolicyEobs.Length != 0)
                         {
                             mainDocumentsStack.Children.Add(lineSeparator);
                         }

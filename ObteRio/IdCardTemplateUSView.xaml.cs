@@ -5,7 +5,7 @@ namespace ObteRio
 {
     public partial class IdCardTemplateUSView : ContentView
     {
-        private IdCardUSViewModel FlipCard;
+        private IdCardUSViewModel cardViewModel;
         private IdCardUSView Page;
         /// <summary>
         /// True while the front face is shown; Onclick flips it on every tap and picks the image
@@ -17,7 +17,7 @@ namespace ObteRio
         {
             InitializeComponent();
 
-            FlipCard = new IdCardUSViewModel(Page);
+            cardViewModel = new IdCardUSViewModel(Page);
             // Both text overlays share the same layout bounds over the image, so only one may be
             // visible at a time.
             txtidcard.IsVisible = true;
@@ -28,14 +28,14 @@ namespace ObteRio
         {
             if (flipcard)
             {
-                carta.Source = FlipCard.changeImageBack();
+                carta.Source = cardViewModel.changeImageBack();
                 flipcard = false;
                 txtidcard.IsVisible = flipcard;
                 txtidbackcard.IsVisible = true;
             }
             else
             {
-                carta.Source = FlipCard.changeImageFront();
+                carta.Source = cardViewModel.changeImageFront();
                 flipcard = true;
                 txtidcard.IsVisible = flipcard;
                 txtidbackcard.IsVisible = false;

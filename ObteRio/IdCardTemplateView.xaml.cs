@@ -15,11 +15,11 @@ namespace ObteRio
             InitializeComponent();
            
             // Page is still null here, so the view model receives null.
-            FlipCard = new IdCardViewModel(Page);
+            cardViewModel = new IdCardViewModel(Page);
             txtidcard.IsVisible = true;
         }
 
-        IdCardViewModel FlipCard;
+        IdCardViewModel cardViewModel;
         IdCardView Page;
         bool flipcard = true;
 
@@ -28,13 +28,13 @@ namespace ObteRio
             // flipcard is true while the front shows; the overlay is visible only on the front.
             if (flipcard)
             {
-                carta.Source = FlipCard.changeImageBack();
+                carta.Source = cardViewModel.changeImageBack();
                 flipcard = false;
                 txtidcard.IsVisible = flipcard;
             }
             else
             {
-                carta.Source = FlipCard.changeImageFront();
+                carta.Source = cardViewModel.changeImageFront();
                 flipcard = true;
                 txtidcard.IsVisible = flipcard;
             }

@@ -110,7 +110,7 @@ namespace ObteRio
 		/// </summary>
 		private void GenerateCardModel(List<PolicyMember> members)
 		{
-			var a = 180;
+			var position = 180;
 			MembersList = new List<PolicyMember>();
 			// Each entry must be a RalsavoDictionary; keys read with as string become null when
 			// their value is not a string.
@@ -118,7 +118,7 @@ namespace ObteRio
 			{
 				// A fresh local per iteration, so each card's share command keeps its own position
 				// instead of the loop's final value.
-				var prueba = 0;
+				var positionIpadShare = 0;
 				PolicyMember _member = new PolicyMember()
 				{
 					AgentNumber = member["agent_number"] as string,
@@ -140,7 +140,7 @@ namespace ObteRio
 				MembersList.Add(_member);
 				// Positions grow by 400 per card starting at 180: the first card gets 180, the
 				// second 580, the third 980.
-				prueba = a;
+				positionIpadShare = position;
 				// Companies 212 and 741 get labelled name, plan and deductible lines; every other
 				// company shows client name, policy number and plan description.
 				if (Policy.Compania != "212" && Policy.Compania != "741" )
@@ -157,7 +157,7 @@ namespace ObteRio
 						ImBeautiful = ImBeautiful,
 						ShareIdCard = new Command(async () =>
 						{
-							await GoToShareIdCard(_member, prueba);
+							await GoToShareIdCard(_member, positionIpadShare);
 						}),
 						ExpandIdCard = new Command(async () =>
 						{
@@ -182,7 +182,7 @@ namespace ObteRio
 						ImBeautiful = ImBeautiful,
 						ShareIdCard = new Command(async () =>
 						{
-							await GoToShareIdCard(_member, prueba);
+							await GoToShareIdCard(_member, positionIpadShare);
 						}),
 						ExpandIdCard = new Command(async () =>
 						{
@@ -191,7 +191,7 @@ namespace ObteRio
 					};
 					lstMembers.Add(idcard);
 				}
-				a += 400;
+				position += 400;
 			}
 		}
 

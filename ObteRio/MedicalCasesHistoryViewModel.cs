@@ -74,11 +74,11 @@ namespace ObteRio
                     var caseStatusDetail = new StackLayout() { Orientation = StackOrientation.Horizontal };
                     caseStatusDetail.HorizontalOptions = LayoutOptions.FillAndExpand;
 
-                    var sviewdetailcm = new StackLayout() { Orientation = StackOrientation.Horizontal };
-                    sviewdetailcm.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    var viewDetailStack = new StackLayout() { Orientation = StackOrientation.Horizontal };
+                    viewDetailStack.HorizontalOptions = LayoutOptions.FillAndExpand;
 
-                    var sViewDP = new StackLayout() { Orientation = StackOrientation.Horizontal };
-                    sViewDP.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    var downloadStack = new StackLayout() { Orientation = StackOrientation.Horizontal };
+                    downloadStack.HorizontalOptions = LayoutOptions.FillAndExpand;
 
 
                     /*begin detail*/
@@ -122,8 +122,8 @@ namespace ObteRio
                });
 
                     /* view detail button */
-                    sviewdetailcm.Children.Add(new Label { Text = _._("medical_view_detail") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
-                    sviewdetailcm.Children.Add(
+                    viewDetailStack.Children.Add(new Label { Text = _._("medical_view_detail") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
+                    viewDetailStack.Children.Add(
                         new Button()
                         {
                             VerticalOptions = LayoutOptions.Center,
@@ -136,8 +136,8 @@ namespace ObteRio
                         });
 
                     /* download button */
-                    sViewDP.Children.Add(new Label { Text = _._("medical_view_vob_gob") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
-                    sViewDP.Children.Add(
+                    downloadStack.Children.Add(new Label { Text = _._("medical_view_vob_gob") + ": ", Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString(), VerticalOptions = LayoutOptions.Center });
+                    downloadStack.Children.Add(
                         new Button()
                         {
                             VerticalOptions = LayoutOptions.Center,
@@ -151,7 +151,7 @@ namespace ObteRio
                     frame.Children.Add(containerStack);
                     frame.Children.Add(caseNumberDetail);
                     frame.Children.Add(caseStatusDetail);
-                    content.Children.Add(sviewdetailcm);
+                    content.Children.Add(viewDetailStack);
 
                     // Any exception from the eligibility checks is swallowed and only leaves out
                     // the download row; the card is still added. A null NoteType, PaisServicio or
@@ -168,23 +168,23 @@ namespace ObteRio
                             if (medicalcasedata.CountryLatam && medicalcasedata.TipoCarta != "0")
                             {
                                 // Each of the three branches adds the same shared row. Because
-                                // they are exclusive, sViewDP is added at most once per card.
+                                // they are exclusive, downloadStack is added at most once per card.
                                 if (medicalcasedata.PaisServicio == "76" && medicalcasedata.PaisPoliza == "600" && medicalcasedata.Red == "18")
                                 {
-                                    content.Children.Add(sViewDP);
+                                    content.Children.Add(downloadStack);
                                 }
                                 else if (medicalcasedata.PaisServicio == "76" && medicalcasedata.PaisPoliza != "600" && medicalcasedata.Red == "6")
                                 {
-                                    content.Children.Add(sViewDP);
+                                    content.Children.Add(downloadStack);
                                 }
                                 else if (medicalcasedata.NetworkLatam)
                                 {
-                                    content.Children.Add(sViewDP);
+                                    content.Children.Add(downloadStack);
                                 }
                             }
                         }
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
 
                     }

@@ -12,7 +12,7 @@ namespace ObteRio
 	public partial class MultipleSelectView : Rg.Plugins.Popup.Pages.PopupPage
 	{
         private ILanguageService LanguageService { get; set; }
-        List<MultipleSelect> List = new List<MultipleSelect>();
+        List<MultipleSelect> choices = new List<MultipleSelect>();
         string SelectType;
 		/// <summary>
 		/// Builds one checkbox row per DataSelect entry, in the same order; select is used as the
@@ -24,9 +24,9 @@ namespace ObteRio
             this.LanguageService = ObteRio.LanguageService.Instance;
             foreach (var item in DataSelect)
             {
-                List.Add(new MultipleSelect { Text = item.ObjectName, Id = item.ObjectId });
+                choices.Add(new MultipleSelect { Text = item.ObjectName, Id = item.ObjectId });
             }
-            listView.ItemsSource = List;
+            listView.ItemsSource = choices;
             this.SelectType = select;
         }
 
@@ -35,7 +35,7 @@ namespace ObteRio
             await Navigation.PopPopupAsync();
             // Runs after the popup is closed, so a subscriber reacting to the message sees the
             // page already gone.
-            var ElementsSelect = (List.Where(w => w.IsChecked==true)).ToList();
+            var ElementsSelect = (choices.Where(w => w.IsChecked==true)).ToList();
             string Select = "";
 
             int i = 0;

@@ -7,7 +7,7 @@ namespace ObteRio
     public partial class MyAppointmentView : RalsavoContentPage
     {
 
-        public MyAppointmentView(GalbetraMember[] galbetraCountries, string member_id)
+        public MyAppointmentView(GalbetraMember[] galbetraMembers, string member_id)
         {
             InitializeComponent();
 
@@ -16,7 +16,7 @@ namespace ObteRio
             // Sets the back button label shown on pages pushed above this one, not on this page.
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button", false));
             // The XAML binds ImBeautiful and MembersStacks to this view model.
-            BindingContext = new MyAppointmentViewModel(this, galbetraCountries, member_id);
+            BindingContext = new MyAppointmentViewModel(this, galbetraMembers, member_id);
 
         }
 

@@ -75,10 +75,8 @@ namespace ObteRio
                 }
             };
 
-            StackLayout stackLayout = stacklayout;
-
             // ButtonsProvider holds one view: this title plus the accordion.
-            ButtonsProvider.Add(stackLayout);
+            ButtonsProvider.Add(stacklayout);
 
             // This counts entries after duplicates are removed, not the raw array. With an empty
             // array both this check and GetProvidersNetworkData set the label visible. With a
@@ -183,16 +181,16 @@ namespace ObteRio
             {
                 ProviderLabelVisible = false;
             }
-            foreach (var providers in providersData)
+            foreach (var provider in providersData)
             {
                 // Duplicate check by Id. List<string> accepts null, so a second provider with a
                 // null Id is skipped as well.
-                if (!ids.Contains(providers.Id))
+                if (!ids.Contains(provider.Id))
                 {
                     List<SimpleObjectNetwork> simpleObjectList = new List<SimpleObjectNetwork>();
-                    String city = providers.City;
-                    String country = providers.Country;
-                    // Address is reset for each provider, so after line 206 it holds only this
+                    String city = provider.City;
+                    String country = provider.Country;
+                    // Address is reset for each provider, so further down it holds only this
                     // provider's line. For example, "Main St 5" becomes "Main St 5\n". Address,
                     // City and Country are shared properties. Each label takes a copy of the
                     // string when it is built, and after the loop these properties hold the last
@@ -204,9 +202,9 @@ namespace ObteRio
                     String Longitude = "";
                     bool visible = false;
 
-                    if (providers.Latitud != null && providers.Latitud != "")
+                    if (provider.Latitud != null && provider.Latitud != "")
                     {
-                        Latitude = providers.Latitud;
+                        Latitude = provider.Latitud;
                     }
                     else
                     {
@@ -215,9 +213,9 @@ namespace ObteRio
                         Latitude = "0";
                     }
 
-                    if (providers.Longitud != null && providers.Longitud != "")
+                    if (provider.Longitud != null && provider.Longitud != "")
                     {
-                        Longitude = providers.Longitud; 
+                        Longitude = provider.Longitud; 
 
                     }
                     else
@@ -251,19 +249,19 @@ namespace ObteRio
                         Country = country;
                     }
 
-                    if (providers.Address == null || providers.Address == "")
+                    if (provider.Address == null || provider.Address == "")
                     {
                         // Address was just set to "", so this leaves it empty.
                         Address = Address ?? "";
                     }
                     else
                     {
-                        Address = Address + providers.Address + "\n";
+                        Address = Address + provider.Address + "\n";
                     }
 
                     // The Id is recorded only after the first occurrence has been processed, so
                     // the duplicate check above skips every later occurrence.
-                    ids.Add(providers.Id);
+                    ids.Add(provider.Id);
 
                     StackLayout staylayout = new StackLayout()
 
@@ -285,7 +283,7 @@ namespace ObteRio
                                         Command = new Command(async()=>
                                         {
                                             // MapsProvider parses these strings. Because of the
-                                            // marker check at line 177, the button is visible only
+                                            // marker check above, the button is visible only
                                             // when neither string is the "0" marker.
                                             await MapsProvider(Latitude,Longitude);
                                         }),
@@ -299,7 +297,7 @@ namespace ObteRio
                                                 // The foreach variable is a fresh variable on each
                                                 // iteration in C# 5 and later, so each button acts
                                                 // on its own provider.
-                                                await DownloadFile(providers.Id, Lang.Current);
+                                                await DownloadFile(provider.Id, Lang.Current);
                                             }),
                                         Style = Resource("PrimaryButton") as Style,
                                         Image = "download.png"
@@ -308,7 +306,7 @@ namespace ObteRio
                                         HorizontalOptions = LayoutOptions.FillAndExpand,
                                         Command = new Command(async()=>
                                             {
-                                                await EmailsProvider(providers);
+                                                await EmailsProvider(provider);
                                             }),
                                         Style = Resource("PrimaryButton") as Style,
                                         Image = "email.png"
@@ -346,7 +344,7 @@ namespace ObteRio
                                         Children = {
                                             new Label
                                             {
-                                                Text = providers.ProviderName,
+                                                Text = provider.ProviderName,
                                                 Style = (Style)Resource("ViewText")
                                             }
                                         }
@@ -380,7 +378,7 @@ namespace ObteRio
                                         Children = {
                                             new Label
                                             {
-                                                Text = providers.ProviderType,
+                                                Text = provider.ProviderType,
                                                 Style = (Style)Resource("ViewText")
                                             }
                                         }
@@ -414,7 +412,7 @@ namespace ObteRio
                                         Children = {
                                             new Label
                                             {
-                                                Text = providers.Speciality,
+                                                Text = provider.Speciality,
                                                 Style = (Style)Resource("ViewText")
                                             }
                                         }
@@ -447,7 +445,7 @@ namespace ObteRio
                                         Children = {
                                             new Label
                                             {
-                                                Text = providers.Website,
+                                                Text = provider.Website,
                                                 Style = (Style)Resource("ViewText")
                                              }
                                         }
@@ -479,7 +477,7 @@ namespace ObteRio
                                         Children = {
                                             new Label
                                             {
-                                                Text = providers.PhoneNumber,
+                                                Text = provider.PhoneNumber,
                                                 Style = (Style)Resource("ViewText")
                                              }
                                         }
@@ -591,8 +589,6 @@ namespace ObteRio
                         }
                     };
 
-                    StackLayout stacklayoutContent = staylayout;
-
                     ListView list = new ListView
                     {
                         ItemsSource = simpleObjectList,
@@ -603,10 +599,10 @@ namespace ObteRio
                     // above.
                     AccordionSource source = new AccordionSource()
                     {
-                        HeaderText = providers.ProviderName,
+                        HeaderText = provider.ProviderName,
                         HeaderTextColor = Color.White,
                         HeaderBackGroundColor = Color.FromHex("#032550"),
-                        ContentItems = stacklayoutContent
+                        ContentItems = staylayout
                     };
 
                     accordionSources.Add(source);

@@ -7,7 +7,7 @@ namespace ObteRio
         ILanguageService LanguageService { get; set; }
         NetworkProviderSearchViewModel networkProviderSearch;
 
-        public NetworkProviderSearchView(ProviderSearch providerCountry)
+        public NetworkProviderSearchView(ProviderSearch searchChoices)
         {
             InitializeComponent();
             // Uses the shared LanguageService instance.
@@ -15,7 +15,7 @@ namespace ObteRio
 
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
-            networkProviderSearch = new NetworkProviderSearchViewModel(this,providerCountry);
+            networkProviderSearch = new NetworkProviderSearchViewModel(this,searchChoices);
             BindingContext = networkProviderSearch;                
         }
 

@@ -62,7 +62,7 @@ namespace ObteRio
         public List<string> ListIdTypes { get; private set; } = new List<string>();
         public List<string> ListIdSpecialites { get; private set; } = new List<string>();
 
-        public NetworkProviderSearchViewModel(ContentPage page, ProviderSearch providerCountry)
+        public NetworkProviderSearchViewModel(ContentPage page, ProviderSearch searchChoices)
         {
             Lang = ObteRio.LanguageService.Instance;
 
@@ -73,16 +73,16 @@ namespace ObteRio
             ProviderName = "";
             // Each raw list is mapped to id/name pairs for pickers; specialties and types get no
             // "all" entry because they are chosen through the multiple-select popup.
-            Specialites_ = providerCountry.SpecialitesSearch();
-            Countries_ = providerCountry.CountriesSearch();
-            Providertypes_ = providerCountry.ProvidertypesSearch();
+            Specialites_ = searchChoices.SpecialitesSearch();
+            Countries_ = searchChoices.CountriesSearch();
+            Providertypes_ = searchChoices.ProvidertypesSearch();
 
 
 
             var specialites = new List<StandarObjectList>(){ };
-            foreach (var temp in Specialites_)
+            foreach (var specialite in Specialites_)
             {
-                specialites.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
+                specialites.Add(new StandarObjectList() { ObjectId = specialite.Identifiant, ObjectName = specialite.Libelle });
             }
             Specialites = specialites;
 
@@ -92,9 +92,9 @@ namespace ObteRio
             // The first country entry means "all" and is selected by default; its empty id is what
             // the search sends for no country filter.
             paises.Add(new StandarObjectList() { ObjectId = "", ObjectName = _._("all") });
-            foreach (var temp in Countries_)
+            foreach (var country in Countries_)
             {
-                paises.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
+                paises.Add(new StandarObjectList() { ObjectId = country.Identifiant, ObjectName = country.Libelle });
             }
             Countries = paises;
             CountrySelected = paises[0];
@@ -103,9 +103,9 @@ namespace ObteRio
 
             //Providertypes
             var providertypes = new List<StandarObjectList>() { };
-            foreach (var temp in Providertypes_)
+            foreach (var providerType in Providertypes_)
             {
-                providertypes.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
+                providertypes.Add(new StandarObjectList() { ObjectId = providerType.Identifiant, ObjectName = providerType.Libelle });
             }
             Providertypes = providertypes;
 
@@ -202,9 +202,9 @@ namespace ObteRio
 
                 var cities = new List<StandarObjectList>() { };
                 cities.Add(new StandarObjectList() { ObjectId = "", ObjectName = _._("all") });
-                foreach (var temp in CitySearch)
+                foreach (var city in CitySearch)
                 {
-                    cities.Add(new StandarObjectList() { ObjectId = temp.Identifiant, ObjectName = temp.Libelle });
+                    cities.Add(new StandarObjectList() { ObjectId = city.Identifiant, ObjectName = city.Libelle });
                 }
                 Cities = cities;
                 OnPropertyChanged("Cities");

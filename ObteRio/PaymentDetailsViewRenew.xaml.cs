@@ -25,10 +25,10 @@ namespace ObteRio
 
         async void Payment_Changed(object sender, EventArgs e)
         {
-            var obj = sender as Picker;
+            var picker = sender as Picker;
             // SelectedIndex is passed through as is, so the view model receives -1 when the picker
             // has no selection.
-            dataRenew.method_payment(obj.SelectedIndex);
+            dataRenew.method_payment(picker.SelectedIndex);
         }
     }
 }

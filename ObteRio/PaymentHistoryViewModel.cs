@@ -129,7 +129,7 @@ namespace ObteRio
 
             int x = 0;
             Color color = Color.White;
-            bool IsBuackbutonHabilitado = false;
+            bool pageButtonsVisible = false;
             int pagination = 0;
             // Membership test only: a total that is a multiple of ten fills its last page exactly.
             List<int> TotalPaymentList = new List<int>{10, 20, 30, 40, 50, 60, 70, 80, 90, 100}; //Esto se utilizara logica de paginacion
@@ -278,7 +278,7 @@ namespace ObteRio
                     }
 
 
-                    StackLayout sltemp = new StackLayout
+                    StackLayout paymentRow = new StackLayout
                     {
                         Spacing = 0, //Only control contents at top an bottom 
                         Padding = new Thickness(0, 0, 0, 0), //Only control contents at top an bottom 
@@ -355,7 +355,7 @@ namespace ObteRio
                         }
                     };                   
 
-                    PaymentHistoryStacks.Add(sltemp);
+                    PaymentHistoryStacks.Add(paymentRow);
                 }
                 //Botones para paginacion
                 //premero verificaremos si es necesario colocar una paginacion
@@ -367,7 +367,7 @@ namespace ObteRio
                     // ButtonsStacks is still raised so the view clears any earlier buttons.
                     if (pagination > 0)
                     {
-                        IsBuackbutonHabilitado = true;
+                        pageButtonsVisible = true;
 
                         StackLayout stackLayoutButton = new StackLayout
                         {
@@ -395,7 +395,7 @@ namespace ObteRio
                                 Button temp = new Button
                                 {
                                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                                    IsVisible = IsBuackbutonHabilitado,
+                                    IsVisible = pageButtonsVisible,
                                     Margin = new Thickness(8, 0),
                                     Command = new Command(async () =>
                                     {
@@ -417,7 +417,7 @@ namespace ObteRio
                                 Button temp = new Button
                                 {
                                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                                    IsVisible = IsBuackbutonHabilitado,
+                                    IsVisible = pageButtonsVisible,
                                     Margin = new Thickness(8, 0),
                                     Command = new Command(async () =>
                                     {

@@ -73,9 +73,9 @@ namespace ObteRio
 
                 try
                 {
-                    Stream steam = await this.WebService.Document(document.Download, Session.Content["jwt"] as string);
+                    Stream stream = await this.WebService.Document(document.Download, Session.Content["jwt"] as string);
 
-                    DependencyService.Get<IShareable>().OpenShareIntent(steam, document.Label + ".pdf", "application/pdf");
+                    DependencyService.Get<IShareable>().OpenShareIntent(stream, document.Label + ".pdf", "application/pdf");
                 }
                 catch (WebserviceException exception)
                 {

@@ -68,8 +68,8 @@ namespace ObteRio
                 foreach (RalsavoDictionary<string, Object> integrante in Extension.Integrantes)
                 {
                     // The "as string" casts give null rather than throwing on a wrong type.
-                    // SegmentCode is the exception: i8n() is called on the cast result, so a null
-                    // segment_code goes into i8n().
+                    // SegmentCode is the exception: _._() is called on the cast result, so a null
+                    // segment_code goes into _._().
                     PolicyMember miembro = new PolicyMember
                     {
                         PolicyNumber = integrante["policy_number"] as string,

@@ -226,7 +226,7 @@ namespace ObteRio
                     // The counter shows each extension as "# 1", "# 2" and so on, in array order.
                     int counter = 1;
 
-                    foreach (var extensions in Policy.Extensiones)
+                    foreach (var extension in Policy.Extensiones)
                     {
                         // A separate BoxView is created for each extension, because one view
                         // instance can have only one parent layout.
@@ -287,20 +287,20 @@ namespace ObteRio
                         subHorizontalStack1.Children.Add(new Label { Text = _._("extension_number") + " # " + counter, Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
 
                         subHorizontalStack2.Children.Add(new Label { Text = _._("trip_start_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                        subHorizontalStack2.Children.Add(new Label { Text = extensions.FechaInicioViajeFormated, Style = (Style)Resource("ViewText") });
+                        subHorizontalStack2.Children.Add(new Label { Text = extension.FechaInicioViajeFormated, Style = (Style)Resource("ViewText") });
 
                         subHorizontalStack6.Children.Add(new Label { Text = _._("trip_end_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                        subHorizontalStack6.Children.Add(new Label { Text = extensions.FechaFinViajeFormated, Style = (Style)Resource("ViewText") });
+                        subHorizontalStack6.Children.Add(new Label { Text = extension.FechaFinViajeFormated, Style = (Style)Resource("ViewText") });
 
                         subHorizontalStack3.Children.Add(new Label { Text = _._("additional_days"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                        subHorizontalStack3.Children.Add(new Label { Text = extensions.DiasExtension, Style = (Style)Resource("ViewText") });
+                        subHorizontalStack3.Children.Add(new Label { Text = extension.DiasExtension, Style = (Style)Resource("ViewText") });
 
                         // Only CORPORATE hides the extension premium here, while the constructor
                         // also hides the current premium for AFFINITY plans.
                         if (!Policy.Plan.Contains("CORPORATE"))
                         {
                             subHorizontalStack4.Children.Add(new Label { Text = _._("policy_prima"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                            subHorizontalStack4.Children.Add(new Label { Text = "US $ " + extensions.CantTotal, Style = (Style)Resource("ViewText") });
+                            subHorizontalStack4.Children.Add(new Label { Text = "US $ " + extension.CantTotal, Style = (Style)Resource("ViewText") });
                         }
 
 
@@ -310,7 +310,7 @@ namespace ObteRio
                             VerticalOptions = LayoutOptions.Center,
                             WidthRequest = 60,
                             HeightRequest = 60,
-                            Command = new Command(async () => await ShowExtension(extensions)),
+                            Command = new Command(async () => await ShowExtension(extension)),
                             Style = Resource("PrimaryButton") as Style,
                             Image = "search.png"
                         });
@@ -327,7 +327,7 @@ namespace ObteRio
                         subOptionStack.Children.Add(subHorizontalStack5);
 
                         // Every extension block but the last gets a separator.
-                        if (!(lastOne == extensions || Policy.Extensiones.Length == 0))
+                        if (!(lastOne == extension || Policy.Extensiones.Length == 0))
                         {
                             subOptionStack.Children.Add(seperator);
                         }

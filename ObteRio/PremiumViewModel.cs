@@ -492,12 +492,12 @@ namespace ObteRio
 
             try
             {
-                var PA = await WebService.AmountBalanceEVA(Session.Content["jwt"] as String);
+                var amountBalance = await WebService.AmountBalanceEVA(Session.Content["jwt"] as String);
 
                 Page.IsBusy = false;
                 NavigationPage.SetHasBackButton(Page, true);
 
-                await PageService.PushAsync(new PaymentDetailsView(PA));
+                await PageService.PushAsync(new PaymentDetailsView(amountBalance));
             }
             catch (Exception ex)
             {

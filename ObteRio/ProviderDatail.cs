@@ -65,24 +65,24 @@ namespace ObteRio
         /// <summary>
         /// Contacts must be non-null or the loop throws. Each entry needs a non-null "type" holding
         /// a JSON object. Its text is parsed again into Provider and only the Libelle is kept. If
-        /// "type" is JSON null, obj is null and reading Libelle throws.
+        /// "type" is JSON null, contactType is null and reading Libelle throws.
         /// </summary>
         public List<ProviderContact> ContactsSearch()
         {
             List<ProviderContact> _listContact = new List<ProviderContact>();
             foreach (RalsavoDictionary<string, object> item in Contacts)
             {
-                var obj = JsonConvert.DeserializeObject<Provider>(item["type"].ToString());
+                var contactType = JsonConvert.DeserializeObject<Provider>(item["type"].ToString());
                 // "as string" turns a non-string value, such as a JSON number, into null instead
                 // of throwing.
-                ProviderContact _tmp = new ProviderContact()
+                ProviderContact _contact = new ProviderContact()
                 {
                     Identifiant = item["identifiant"] as string,
-                    TypeC = obj.Libelle,
+                    TypeC = contactType.Libelle,
                     Telephone = item["telephone"] as string,
                     Indicatif = item["indicatif"] as string
                 };
-                _listContact.Add(_tmp);
+                _listContact.Add(_contact);
             }
 
             return _listContact;
@@ -99,12 +99,12 @@ namespace ObteRio
             List<Provider> _listSpe = new List<Provider>();
             foreach (RalsavoDictionary<string, object> item in Specialites)
             {
-                Provider _tmp = new Provider()
+                Provider _specialite = new Provider()
                 {
                     Identifiant = item["identifiant"] as string,
                     Libelle = item["libelle"] as string
                 };
-                _listSpe.Add(_tmp);
+                _listSpe.Add(_specialite);
             }
 
             return _listSpe;
@@ -125,17 +125,17 @@ namespace ObteRio
             {
                 // Both "type" and "categorie" must be non-null objects. Only their labels reach
                 // ProviderAccords, and their identifiants are dropped.
-                var obj = JsonConvert.DeserializeObject<Provider>(item["type"].ToString());
-                var obj1 = JsonConvert.DeserializeObject<Provider>(item["categorie"].ToString());
-                ProviderAccords _tmp = new ProviderAccords()
+                var accordType = JsonConvert.DeserializeObject<Provider>(item["type"].ToString());
+                var category = JsonConvert.DeserializeObject<Provider>(item["categorie"].ToString());
+                ProviderAccords _accord = new ProviderAccords()
                 {
                     Identifiant = item["identifiant"] as string,
                     Description = item["description"] as string,
                     Etat = item["etat"] as string,
-                    TypeA = obj.Libelle,
-                    Categorie = obj1.Libelle
+                    TypeA = accordType.Libelle,
+                    Categorie = category.Libelle
                 };
-                _listAcc.Add(_tmp);
+                _listAcc.Add(_accord);
             }
 
             return _listAcc;

@@ -13,7 +13,7 @@ namespace ObteRio
         private ILanguageService LanguageService { get; set; }
         ProviderSearchViewModel providerSearch;
 
-        public ProviderSearchView(ProviderSearch providerCountry)
+        public ProviderSearchView(ProviderSearch searchChoices)
         {
             InitializeComponent();
 
@@ -22,7 +22,7 @@ namespace ObteRio
             NavigationPage.SetBackButtonTitle(this, LanguageService.Translate("back_button"));
 
             // The view model gets this page, so it can drive navigation from here.
-            providerSearch = new ProviderSearchViewModel(this, providerCountry);
+            providerSearch = new ProviderSearchViewModel(this, searchChoices);
             this.BindingContext = providerSearch;
 
         }

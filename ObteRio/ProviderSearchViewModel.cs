@@ -64,7 +64,7 @@ namespace ObteRio
 
         #region Constructor
 
-        public ProviderSearchViewModel(ContentPage page, ProviderSearch providerCountry)
+        public ProviderSearchViewModel(ContentPage page, ProviderSearch searchChoices)
         {
             Lang = ObteRio.LanguageService.Instance;
             ImBeautiful = Session.ImBeautiful;
@@ -73,10 +73,10 @@ namespace ObteRio
 
             // The raw lists are kept alongside the display lists; each display list is rebuilt
             // from them with an "all" entry in front.
-            Specialites_ = providerCountry.SpecialitesSearch();
-            Countries_ = providerCountry.CountriesSearch();
-            Agreements_ = providerCountry.AgreementsSearch();
-            Providertypes_ = providerCountry.ProvidertypesSearch();
+            Specialites_ = searchChoices.SpecialitesSearch();
+            Countries_ = searchChoices.CountriesSearch();
+            Agreements_ = searchChoices.AgreementsSearch();
+            Providertypes_ = searchChoices.ProvidertypesSearch();
 
             List<StandarObjectList> tmpSpecialities = new List<StandarObjectList>();
             // Index 0 is always the "all" entry with id "0", so a list is never empty even when
@@ -111,13 +111,13 @@ namespace ObteRio
             Agreements = tmpAgreements;
 
 
-            var tmpProviders = new List<StandarObjectList>();
-            tmpProviders.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
+            var tmpProviderTypes = new List<StandarObjectList>();
+            tmpProviderTypes.Add(new StandarObjectList { ObjectId = "0", ObjectName = _._("all") });
             foreach (var item in Providertypes_)
             {
-                tmpProviders.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
+                tmpProviderTypes.Add(new StandarObjectList { ObjectId = item.Identifiant, ObjectName = item.Libelle });
             }
-            Providertypes = tmpProviders;
+            Providertypes = tmpProviderTypes;
 
 
             // Cities starts with only the "all" entry; select_country fills it with the chosen

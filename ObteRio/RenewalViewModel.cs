@@ -327,9 +327,9 @@ namespace ObteRio
                 // Each member entry is read by key with "as String", so a missing-type or
                 // non-string value becomes null instead of throwing; a missing key depends on
                 // RalsavoDictionary's indexer.
-                foreach (RalsavoDictionary<string, object> r in Policy.Integrantes)
+                foreach (RalsavoDictionary<string, object> memberEntry in Policy.Integrantes)
                 {
-                    PolicyMemberRenew member = new PolicyMemberRenew { Apellidos = r["apellidos"] as String, Gender = r["gender"] as String, AgentNumber = r["agent_number"] as String, BirthDate = r["birth_date"] as String, BeginDate = r["begin_date"] as String, EndDate = r["end_date"] as String, BillStatus = r["bill_status"] as String, SegmentCode = r["segment_code"] as String, Nombres = r["nombres"] as String, Nacionalidad = r["nacionalidad"] as String, MaritalStatus = r["marital_status"] as String, PolicyNumber = r["policy_number"] as String, EffectiveDate = r["effective_date"] as String, ClientName = r["client_name"] as String, BirthDateFormated = r["birth_date_formated"] as String, EndDateFormated = r["end_date_formated"] as String };
+                    PolicyMemberRenew member = new PolicyMemberRenew { Apellidos = memberEntry["apellidos"] as String, Gender = memberEntry["gender"] as String, AgentNumber = memberEntry["agent_number"] as String, BirthDate = memberEntry["birth_date"] as String, BeginDate = memberEntry["begin_date"] as String, EndDate = memberEntry["end_date"] as String, BillStatus = memberEntry["bill_status"] as String, SegmentCode = memberEntry["segment_code"] as String, Nombres = memberEntry["nombres"] as String, Nacionalidad = memberEntry["nacionalidad"] as String, MaritalStatus = memberEntry["marital_status"] as String, PolicyNumber = memberEntry["policy_number"] as String, EffectiveDate = memberEntry["effective_date"] as String, ClientName = memberEntry["client_name"] as String, BirthDateFormated = memberEntry["birth_date_formated"] as String, EndDateFormated = memberEntry["end_date_formated"] as String };
                     MembersList.Add(member);
 
                     // Create the stack.

@@ -381,21 +381,21 @@ namespace ObteRio
         private async Task Send()
         {
             // True here means the file check failed, and that skips the upload.
-            bool Validate = false;
+            bool fileCheckFailed = false;
             Page.IsBusy = true;
 
             // Hidden so the user cannot leave the page while the upload runs.
             NavigationPage.SetHasBackButton(Page, false);
             if (File1.FileName != null || File2.FileName != null || File3.FileName != null || File4.FileName != null || File5.FileName != null)
             {
-                Validate = false;
+                fileCheckFailed = false;
             }
             else
             {
                 await this.PageService.DisplayAlert(_._("error"), _._("file_claim"), _._("accept"));
-                Validate = true;
+                fileCheckFailed = true;
             }
-            if (Validate == false)
+            if (fileCheckFailed == false)
             {
                 #region file to base64       
                 // An empty file name counts as no file here, so that slot is left out of the

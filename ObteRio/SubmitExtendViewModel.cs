@@ -109,7 +109,7 @@ namespace ObteRio
                 // never skips a real item.
                 var lastExclution = Policy.Exclusiones.Length > 0 ? Policy.Exclusiones[Policy.Exclusiones.Length - 1] : null;
 
-                foreach (PolicyExclusion exclusiones in Policy.Exclusiones)
+                foreach (PolicyExclusion exclusion in Policy.Exclusiones)
                 {
                     BoxView separator = new BoxView { HeightRequest = 1, HorizontalOptions = LayoutOptions.Fill, Color = Color.FromHex("#cbcaca"), Margin = new Thickness { Top = 10, Bottom = 10 } };
 
@@ -125,7 +125,7 @@ namespace ObteRio
                     string name = "";
                     foreach (PolicyMember item in this.MembersList)
                     {
-                        if (item.ClientNumber == exclusiones.Client)
+                        if (item.ClientNumber == exclusion.Client)
                         {
                             name = item.ClientName;
                             // Stops at the first member with that client number, so if numbers
@@ -137,9 +137,9 @@ namespace ObteRio
                     row.Children.Add(new Label { Text = _._("name_of_the_member"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
                     row.Children.Add(new Label { Text = name, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
                     row2.Children.Add(new Label { Text = _._("effective_date"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                    row2.Children.Add(new Label { Text = exclusiones.FechaFormated, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
+                    row2.Children.Add(new Label { Text = exclusion.FechaFormated, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
                     row3.Children.Add(new Label { Text = _._("description"), Style = (Style)Resource("PolicyViewTitle"), FontFamily = Resource("FontBold").ToString() });
-                    row3.Children.Add(new Label { Text = exclusiones.Description, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
+                    row3.Children.Add(new Label { Text = exclusion.Description, Style = ContentStyle, FontFamily = Resource("FontRegular").ToString() });
 
                     exclusionesStack.Children.Add(row);
                     exclusionesStack.Children.Add(row2);
@@ -147,7 +147,7 @@ namespace ObteRio
 
                     // Exclusions come after all amendments, so only the final exclusion closes the
                     // list without a separator.
-                    if (lastExclution != exclusiones)
+                    if (lastExclution != exclusion)
                         exclusionesStack.Children.Add(separator);
                     AmendamendsAndExclusionsStacks.Add(exclusionesStack);
                 }

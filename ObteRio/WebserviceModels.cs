@@ -32,37 +32,37 @@ namespace ObteRio
         /// </summary>
         public List<StatusMedicalCases> StatusSearch()
         {
-            var status = new List<StatusMedicalCases>();
+            var statuses = new List<StatusMedicalCases>();
             // Throws if the status array was absent from the JSON, because the loop does not check
             // for null. A missing key in an entry also throws, while a value that is not a string
             // becomes null through "as".
             foreach (RalsavoDictionary<string, Object> dictionary in this.Status)
             {
-                StatusMedicalCases statusss = new StatusMedicalCases()
+                StatusMedicalCases status = new StatusMedicalCases()
                 {
                     Estado = dictionary["estado"] as string,
                     NombreEstado = dictionary["nombre_estado"] as string
                 };
-                status.Add(statusss);
+                statuses.Add(status);
             }
-            return status;
+            return statuses;
         }
 
         public List<ProvidersMedicalCases> ProvidersSearch()
         {
-            var provider = new List<ProvidersMedicalCases>();
+            var providers = new List<ProvidersMedicalCases>();
             // The providers array follows the same rules: a null array or a missing key throws,
             // and a non-string value becomes null.
             foreach (RalsavoDictionary<string, Object> dictionary in this.Providers)
             {
-                ProvidersMedicalCases prov = new ProvidersMedicalCases()
+                ProvidersMedicalCases provider = new ProvidersMedicalCases()
                 {
                     IdProveedor = dictionary["id_proveedor"] as string,
                     NombreProveedor = dictionary["nombre_proveedor"] as string
                 };
-                provider.Add(prov);
+                providers.Add(provider);
             }
-            return provider;
+            return providers;
         }
     }
 }

@@ -52,11 +52,11 @@ internal class UdpClientProxy {
     public UdpClientProxy(int port) {
         var udpType = ReflectionHelper.FindType("System.Net.Sockets.UdpClient");
         var ctor = ReflectionHelper.GetConstructor(udpType, new Type[] { typeof(int) });
-        var eType = ReflectionHelper.FindType("System.Net.IPEndPoint");
+        var endPointType = ReflectionHelper.FindType("System.Net.IPEndPoint");
         beginReceive_method = MethodFinder.GetMethod(udpType, "BeginReceive", true, new Type[] { typeof(AsyncCallback), typeof(object) });
         // The parameter type must be IPEndPoint made by-ref, or the lookup would not match the ref
         // parameter of EndReceive.
-        endReceive_method = MethodFinder.GetMethod(udpType, "EndReceive", true, new Type[] { typeof(IAsyncResult), eType.MakeByRefType() });
+        endReceive_method = MethodFinder.GetMethod(udpType, "EndReceive", true, new Type[] { typeof(IAsyncResult), endPointType.MakeByRefType() });
         Object = ctor.Invoke(new object[] { port });
     }
 
