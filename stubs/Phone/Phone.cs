@@ -85,7 +85,7 @@ public sealed class Phone
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
             Subscribe();
             _ui.NewContext();
-            createApp().SendStart();
+            UiThread.Create(createApp).SendStart();
         });
         return Show();
     }

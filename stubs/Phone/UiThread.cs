@@ -17,6 +17,9 @@ sealed class UiThread
     static int s_requests;
     static UiThread? s_latest;
 
+    /// <summary>Closed while an app is being created: no network answers before its constructor returns.</summary>
+    static readonly ManualResetEventSlim s_network = new(true);
+
     readonly object _gate = new();
     readonly Queue<Action> _queue = new();
     readonly Thread _thread;
@@ -41,6 +44,20 @@ sealed class UiThread
     }
 
     public bool IsCurrent => Thread.CurrentThread == _thread;
+
+    /// <summary>Creates an app; the requests it starts meanwhile wait until its constructor has returned.</summary>
+    public static T Create<T>(Func<T> createApp)
+    {
+        s_network.Reset();
+        try
+        {
+            return createApp();
+        }
+        finally
+        {
+            s_network.Set();
+        }
+    }
 
     /// <summary>Gives the next app its own context, so operations left by an old app don't count.</summary>
     public void NewContext()
@@ -209,7 +226,10 @@ sealed class UiThread
         public void OnNext(KeyValuePair<string, object?> e)
         {
             if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+            {
                 CountRequest(1);
+                s_network.Wait(Phone.CommandLimit);
+            }
             else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
                 CountRequest(-1);
         }
